@@ -1,0 +1,11 @@
+/// <summary>
+/// Outcome recorded for a level.
+/// </summary>
+public enum LevelState
+{
+    NotFinished,
+    Surrended,
+    Finished,
+    Silver,
+    Gold
+}

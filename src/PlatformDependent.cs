@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PlatformDependent : MonoBehaviour {
+
+	public List<GameObject> DesktopObjects;
+	public List<GameObject> MobileObjects;
+	public List<GameObject> DisableOnIOS;
+	public List<GameObject> DisableOnAndroid; // any type of TRIAL on android
+
+	// Use this for initialization
+	void Awake () 
+	{
+		bool isStandalone = true;
+		// Always false here, so desktop objects are hidden and mobile objects shown.
+		isStandalone = false;
+		
+		foreach (var poorob in DesktopObjects)
+		{
+			if (poorob != null)
+				poorob.SetActiveRecursively(isStandalone);
+		}
+		
+		foreach (var lucky in MobileObjects)
+		{
+			if (lucky != null)
+				lucky.SetActiveRecursively(!isStandalone);
+		}
+		
+		// DisableOnIOS is never used; only DisableOnAndroid objects are turned off, on every
+		// platform.
+		foreach (var lucky in DisableOnAndroid)
+		{
+			if (lucky != null)
+				lucky.SetActiveRecursively(false);
+		}
+
+	}
+}
