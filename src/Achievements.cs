@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
+/// A name is stored once per profile when it is achieved.
 /// Values are matched against Achievement.NameEnum; undefined is the default for an Achievement
 /// whose NameEnum was never set, so no real entry should use it.
 /// </summary>
@@ -40,7 +41,11 @@ public enum AchievementNames
     QueenKilled,
     VampireWellFall,
     RotationMaster,
-    KilledAssassin
+    KilledAssassin,
+    SuccessInRow5,
+    SuccessInRow10,
+    Synchro,
+    TornadoTwister
 }
 
 /// <summary>
@@ -50,10 +55,13 @@ public enum AchievementGameType
 {
     General,
     Arcade,
-    Campaign
+    Campaign,
+    InGame,
+    EndLevel
 }
 
 /// <summary>
+/// Whether the achievement rewards good play or records a mishap.
 /// Defaults to Positive; the entries that count failures or deaths set Negative explicitly.
 /// </summary>
 public enum AchievementType
@@ -69,7 +77,8 @@ public enum AchievementType
 public enum AchievementSecret
 {
     NotSecret,
-    Secret
+    Secret,
+    Public = NotSecret
 }
 
 /// <summary>

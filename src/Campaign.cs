@@ -159,7 +159,7 @@ public class Campaign  {
 	}
 	
 	/// <summary>
-	/// Only Ungained levels count; surrendered levels are skipped.
+	/// Only NotFinished levels count; surrendered levels are skipped.
 	/// </summary>
 	public Level GetFirstUnfinishedLevel()
 	{
@@ -167,7 +167,7 @@ public class Campaign  {
 		{
 			foreach(var level in levelset.Levels)
 			{
-				if (level.LevelState == LevelState.Ungained) 
+				if (level.LevelState == LevelState.NotFinished) 
 					return level;
 			}
 		}

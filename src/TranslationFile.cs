@@ -3,7 +3,7 @@ using System.Xml.XPath;
 using System.Collections.Generic;
 using System.Linq;
 
-using Localization;
+using static Localization;
 
 /// <summary>
 /// Static text tables keyed by language, then by a string id; "_PC" and "_TABLET" suffixes mark the

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Localization;
+using static Localization;
 
 /// <summary>
 /// One tutorial page: an image name and the text shown with it.

@@ -1,0 +1,48 @@
+// The host's part: starts the boot scene (or --scene NAME), runs frames and takes commands on
+// standard input, one a line, until its end.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string scene = Scenes.Boot;
+		bool edit = false;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+			else if (args[i] == "--seed" && i + 1 < args.Length) UnityEngine.Random.seed = int.Parse(args[++i]);
+			else if (args[i] == "--edit") edit = true;
+		}
+		Scenes.RegisterAll();
+		if (!Player.HasScene(scene))
+		{
+			Console.Error.WriteLine("no scene " + scene);
+			return 1;
+		}
+		if (edit)
+		{
+			Application.isPlaying = false;
+			Player.Start(scene);
+			Player.EditModeUpdate();
+			Console.Write(Host.PrintScreen());
+			foreach (string line in Player.Lines) Console.WriteLine("  line " + line);
+			return 0;
+		}
+		Player.Start(scene);
+		string command;
+		while ((command = Console.ReadLine()) != null)
+		{
+			try
+			{
+				if (!Host.Command(command, Console.Out)) Console.WriteLine("unknown command: " + command);
+			}
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+			{
+				Console.WriteLine("bad command: " + command);
+			}
+		}
+		return 0;
+	}
+}
