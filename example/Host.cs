@@ -64,11 +64,13 @@ public static class Host
 		return new Vector2(p.x, p.y);
 	}
 
+	/// <summary>Taps the object where the camera shows it; false when it is not on the screen.</summary>
 	public static bool TapObject(string name, int k = 1)
 	{
 		GameObject g = Named(name, k);
 		if (g == null) return false;
 		Vector2 p = ScreenPoint(g);
+		if (p.x < 0 || p.y < 0 || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height) return false;
 		Tap(p.x, p.y);
 		return true;
 	}
@@ -179,7 +181,7 @@ public static class Host
 				if (w.Length == 3 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out n))
 					Tap(n, Num(w[2]));
 				else if (!TapObject(w[1], w.Length > 2 ? int.Parse(w[2]) : 1))
-					output.WriteLine("no active object named " + w[1]);
+					output.WriteLine("no active object named " + w[1] + " on the screen");
 				return true;
 			case "press":
 				if (!Press(string.Join(" ", w, 1, w.Length - 1))) output.WriteLine("no button " + string.Join(" ", w, 1, w.Length - 1));
