@@ -159,7 +159,11 @@ public static class Host
 			if (mesh != null && r != null && r.enabled)
 				sb.AppendLine("  text " + g.name + " \"" + mesh.text.Replace("\n", " ") + "\" alpha " + F(r.material.color.a));
 			else if (r != null && r.enabled)
-				sb.AppendLine("  object " + g.name + (r.material.mainTexture != null ? " showing " + r.material.mainTexture.name : "") + " at " + g.transform.position);
+			{
+				int turned = Mathf.RoundToInt(g.transform.rotation.eulerAngles.y) % 360;
+				sb.AppendLine("  object " + g.name + (r.material.mainTexture != null ? " showing " + r.material.mainTexture.name : "")
+					+ " at " + g.transform.position + (turned != 0 ? " turned " + turned : ""));
+			}
 		}
 		foreach (string e in Player.Events) sb.AppendLine("  " + e);
 		Player.Events.Clear();
