@@ -9,15 +9,19 @@ using UnityEngine;
 
 public static class Host
 {
-	/// <summary>Scenes that came and went within one frame, with the textures they drew.</summary>
-	private static readonly List<string> passed = new List<string>();
+	private static int framesInScene;
 
-	/// <summary>One frame of the player.</summary>
+	/// <summary>One frame of the player. A scene that comes and goes within one frame, such as
+	/// Proxy, is recorded with the textures it drew.</summary>
 	public static void Frame()
 	{
 		string before = Application.loadedLevelName;
 		Player.Frame();
-		if (Application.loadedLevelName != before && Player.Events.Contains("scene " + before))
+		framesInScene++;
+		if (Application.loadedLevelName == before) return;
+		bool passing = framesInScene == 1;
+		framesInScene = 0;
+		if (passing)
 		{
 			List<string> textures = new List<string>();
 			foreach (GuiItem item in Player.Gui) if (item.Texture != null) textures.Add(item.Texture.name);

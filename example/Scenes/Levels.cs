@@ -118,6 +118,25 @@ public static partial class Scenes
 			Vampires = new[] { "R 0 0 W" },
 			GoldTurns = 1, SilverTurns = 3
 		},
+		// A red vampire turns left at the crossroads, to the crypt.
+		["levels-01-05"] = new LevelMap
+		{
+			Rows = new[] { ". H:S* .", "EW* NESW* EW*", ". NS* ." },
+			Vampires = new[] { "R 0 1 W" }
+		},
+		// A blue vampire turns right at the crossroads, to the crypt.
+		["levels-01-06"] = new LevelMap
+		{
+			Rows = new[] { ". NS* .", "EW* NESW* EW*", ". H:N* ." },
+			Vampires = new[] { "B 0 1 W" }
+		},
+		// A black vampire takes any way out of the crossroads; the crypt lies ahead. Open sides at
+		// the maze's edge meet the border's wall and turn the vampire back.
+		["levels-02-06"] = new LevelMap
+		{
+			Rows = new[] { ". NS* .", "EW* NESW* H:W*", ". NS* ." },
+			Vampires = new[] { "K 0 1 W" }
+		},
 	};
 
 	/// <summary>A plain playable maze: a crossroads to turn between the vampire and the crypt.</summary>
@@ -128,8 +147,15 @@ public static partial class Scenes
 		GoldTurns = 1, SilverTurns = 3
 	};
 
+	// Other files add their levels' maps and what every level holds besides the maze.
+	static partial void AddFailingMaps();
+	static partial void AddHazardMaps();
+	static partial void AddLevelComponents(LevelBuilder b);
+
 	static partial void RegisterLevels()
 	{
+		AddFailingMaps();
+		AddHazardMaps();
 		for (int book = 1; book <= 9; book++)
 		{
 			for (int level = 1; level <= (book == 9 ? 1 : 8); level++)
@@ -211,6 +237,7 @@ public static partial class Scenes
 
 		if (map.Vampires != null) foreach (string v in map.Vampires) b.Vampire(v);
 		if (map.Extra != null) map.Extra(b);
+		AddLevelComponents(b);
 		return b;
 	}
 
