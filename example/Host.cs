@@ -115,7 +115,8 @@ public static class Host
 	public static void Pinch(float d)
 	{
 		Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
-		Vector2 a = centre - new Vector2(100, 0), b = centre + new Vector2(100, 0);
+		float apart = Math.Max(200f, Math.Abs(d) + 100f);
+		Vector2 a = centre - new Vector2(apart / 2, 0), b = centre + new Vector2(apart / 2, 0);
 		Vector2 step = new Vector2(d / 20, 0);
 		Input.SimulateTouches(Finger(0, a, new Vector2(0, 0), TouchPhase.Began), Finger(1, b, new Vector2(0, 0), TouchPhase.Began));
 		Frame();
