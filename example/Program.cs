@@ -27,6 +27,13 @@ public static class Program
 			Player.Start(scene);
 			Player.EditModeUpdate();
 			Console.Write(Host.PrintScreen());
+			// The previewed props, as children of their tiles.
+			foreach (GameObject g in GameObject.FindGameObjectsWithTag("props"))
+			{
+				Transform t = g.transform;
+				Console.WriteLine("  props " + g.name + (t.parent != null ? " on " + t.parent.name : "") + " at " + t.localPosition
+					+ " rotated " + t.localRotation.eulerAngles);
+			}
 			foreach (string line in Player.Lines) Console.WriteLine("  line " + line);
 			return 0;
 		}

@@ -48,6 +48,7 @@ public static partial class Scenes
 		script.ConfirmationDialog = dialog;
 		script.GUIButtonsLayer = 1 << Build.GuiButtonsLayer;
 		script.MenuButtonSound = Build.Clip("MenuButton");
+		AddMainMenuComponents();
 	}
 
 	static GameObject Shown(string name, Vector3 position, Transform parent = null, string texture = null)
