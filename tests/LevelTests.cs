@@ -13,8 +13,8 @@ public class LevelTests
 
 	static Vector3 CameraAt { get { return Camera.main.transform.position; } }
 
-	/// <summary>A fresh profile whose first level starts from the campaign's way in, as the
-	/// current level; the level opens paused.</summary>
+	/// <summary>A fresh profile whose level starts from the campaign's way in, as the current
+	/// level; the level opens paused, its tutorials turned off where it has them.</summary>
 	static Level Play(string scene = "levels-01-01", LevelState before = LevelState.NotFinished)
 	{
 		Fresh.Game();
@@ -23,6 +23,7 @@ public class LevelTests
 		ProfileProvider.LoadLevel(level);
 		Assert.True(Fresh.WaitFor(scene));
 		Host.Wait(0.2f);
+		Host.Press("TutorialsOn");
 		return level;
 	}
 
@@ -41,6 +42,7 @@ public class LevelTests
 		Host.Wait(0.2f);
 		Assert.Equal(new[] { "1 needed / 0 saved", "0 turns", "0:00" }, Labels().Take(3));
 		Assert.Contains(Player.Gui, i => i.Texture != null && i.Texture.name == "Sun0");
+		Assert.True(Host.Press("TutorialsOn"));
 
 		Assert.True(Host.Press("Play"));
 		Host.Wait(0.2f);
@@ -85,7 +87,7 @@ public class LevelTests
 		Host.Wait(0.2f);
 		for (int i = 0; i < turns; i++) Assert.True(Host.TapObject("MazeNode", 2));
 		WaitForLabel("1 needed / 1 saved");
-		Host.Wait(1);
+		Host.Wait(2);
 
 		Assert.Equal(expected, level.LevelState);
 		Assert.Equal(before != expected, ProfileProvider.CurrentLevelStateChanged);
