@@ -154,8 +154,8 @@ public static partial class Scenes
 
 	static partial void RegisterLevels()
 	{
-		AddFailingMaps();
 		AddHazardMaps();
+		AddFailingMaps();
 		for (int book = 1; book <= 9; book++)
 		{
 			for (int level = 1; level <= (book == 9 ? 1 : 8); level++)

@@ -50,23 +50,8 @@ public static partial class Scenes
 			Extra = b => { CanTake(b, true); CanTake(b, false); Tutorial(b, 0, 0); }
 		};
 
-		// The spider net. Another file may add the gun to this level, so an existing map is kept.
-		Action<LevelBuilder> webs = b => CanTake(b, false);
-		if (Maps.ContainsKey("levels-02-01"))
-		{
-			Maps["levels-02-01"].SpiderNet = true;
-			Also("levels-02-01", webs);
-		}
-		else
-		{
-			Maps["levels-02-01"] = new LevelMap
-			{
-				Rows = new[] { "EW* EW* NS H:W" },
-				Vampires = new[] { "R 0 0 W" },
-				SpiderNet = true, GoldTurns = 2, SilverTurns = 4,
-				Extra = webs
-			};
-		}
+		// The spider net, on the gun's level.
+		Also("levels-02-01", b => CanTake(b, false));
 	}
 
 	/// <summary>Adds to what an existing map holds.</summary>

@@ -28,35 +28,19 @@ public static partial class Scenes
 		};
 
 		// Gun: it fires west along row 0 from beyond the border; one turn sends the vampire away
-		// from row 0 and past the gun's marker. Another file may hold this level's map (the
-		// spider net): then the gun joins it.
-		Action<LevelBuilder> gun = b =>
+		// from row 0 and past the gun's marker. The spider net's file lays its webs here too.
+		Maps["levels-02-01"] = new LevelMap
 		{
-			float east = 0;
-			foreach (Transform tile in b.Tiles.Values) east = Math.Max(east, tile.position.x);
-			Gun(new Vector3(east + LevelBuilder.TileSize, 0, 0), Quaternion.Euler(0, 180, 0), 4f, 3f);
-			if (b.Tiles.ContainsKey("2,1"))
+			Rows = new[] { "EW* EW* ESW EW*", ". . NS* .", ". . H:N* ." },
+			Vampires = new[] { "R 0 0 W" },
+			SpiderNet = true,
+			Extra = b =>
 			{
+				Gun(LevelBuilder.Centre(4, 0), Quaternion.Euler(0, 180, 0), 4f, 3f);
 				Marker("GunAvoided", LevelBuilder.Centre(2, 1) + new Vector3(0, 0, 0.5f), "gunAvoided");
 				Marker("SpeedToNormal", LevelBuilder.Centre(2, 1) + new Vector3(0, 0, -0.5f), "setSpeedToNormal");
 			}
 		};
-		LevelMap gunLevel;
-		if (Maps.TryGetValue("levels-02-01", out gunLevel))
-		{
-			Action<LevelBuilder> old = gunLevel.Extra;
-			gunLevel.Extra = b => { old?.Invoke(b); gun(b); };
-		}
-		else
-		{
-			Maps["levels-02-01"] = new LevelMap
-			{
-				Rows = new[] { "EW* EW* ESW EW*", ". . NS* .", ". . H:N* ." },
-				Vampires = new[] { "R 0 0 W" },
-				SpiderNet = true,
-				Extra = gun
-			};
-		}
 
 		// Grail: on row 1, which only the turned junction leads to; gold needs it.
 		Maps["levels-02-02"] = new LevelMap
