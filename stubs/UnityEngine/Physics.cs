@@ -264,8 +264,6 @@ namespace UnityEngine
 				return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(A) * 31 + System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(B);
 			}
 		}
-
-		internal static void Clear() { touching.Clear(); }
 	}
 
 	public class Camera : Behaviour

@@ -28,7 +28,6 @@ namespace UnityEngine
 		internal static readonly List<GuiItem> guiDrawing = new List<GuiItem>();
 		public static readonly List<string> Lines = new List<string>();
 		public static bool QuitRequested;
-		public static Exception LastException;
 
 		public static void RegisterScene(string name, Action builder) { builders[name] = builder; }
 		public static bool HasScene(string name) { return builders.ContainsKey(name); }
@@ -113,7 +112,6 @@ namespace UnityEngine
 
 		internal static void LogException(Exception e)
 		{
-			LastException = e;
 			Events.Add("exception " + e.GetType().Name + ": " + e.Message + " " + FirstFrame(e));
 		}
 
@@ -445,7 +443,6 @@ namespace UnityEngine
 			Gui.Clear();
 			Lines.Clear();
 			QuitRequested = false;
-			LastException = null;
 			Input.Clear();
 			Application.isPlaying = true;
 		}

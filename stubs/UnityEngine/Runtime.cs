@@ -46,8 +46,7 @@ namespace UnityEngine
 		Began,
 		Moved,
 		Stationary,
-		Ended,
-		Canceled
+		Ended
 	}
 
 	public struct Touch
@@ -63,7 +62,6 @@ namespace UnityEngine
 		None,
 		Escape,
 		Space,
-		Return,
 		A, D, E, G, N, Q, S, W,
 		UpArrow,
 		DownArrow,
@@ -105,7 +103,7 @@ namespace UnityEngine
 				if (t.fingerId != 0) continue;
 				mousePosition = new Vector3(t.position.x, t.position.y, 0);
 				if (t.phase == TouchPhase.Began) { buttonDown[0] = true; buttonHeld[0] = true; }
-				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) { buttonUp[0] = true; buttonHeld[0] = false; }
+				if (t.phase == TouchPhase.Ended) { buttonUp[0] = true; buttonHeld[0] = false; }
 			}
 		}
 
