@@ -13,7 +13,11 @@ public static class Program
 		{
 			if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
 			else if (args[i] == "--seed" && i + 1 < args.Length) UnityEngine.Random.seed = int.Parse(args[++i]);
-			else if (args[i] == "--edit") edit = true;
+			else if (args[i] == "--edit")
+			{
+				edit = true;
+				if (i + 1 < args.Length && !args[i + 1].StartsWith("--")) scene = args[++i];
+			}
 		}
 		Scenes.RegisterAll();
 		if (!Player.HasScene(scene))
