@@ -144,7 +144,7 @@ namespace UnityEngine
 		// Only active objects in the scene are found.
 		public static GameObject Find(string name)
 		{
-			foreach (GameObject g in Player.Live())
+			foreach (GameObject g in Player.Objects())
 				if (g.name == name && g.activeInHierarchy) return g;
 			return null;
 		}
@@ -152,7 +152,7 @@ namespace UnityEngine
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> result = new List<GameObject>();
-			foreach (GameObject g in Player.Live())
+			foreach (GameObject g in Player.Objects())
 				if (g.tag == tag && g.activeInHierarchy) result.Add(g);
 			return result.ToArray();
 		}

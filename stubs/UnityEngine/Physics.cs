@@ -168,7 +168,7 @@ namespace UnityEngine
 		private static List<Collider> Colliders()
 		{
 			List<Collider> result = new List<Collider>();
-			foreach (GameObject g in Player.Live())
+			foreach (GameObject g in Player.Objects())
 			{
 				if (!g.activeInHierarchy) continue;
 				foreach (Component c in g.components)

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public static void RegisterScene(string name, Action builder) { builders[name] = builder; }
 		public static bool HasScene(string name) { return builders.ContainsKey(name); }
 
-		internal static IEnumerable<GameObject> Live() { return live.ToArray(); }
 		public static GameObject[] Objects() { return live.ToArray(); }
 
 		internal static void Register(GameObject g) { live.Add(g); }
@@ -254,13 +253,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs frames for the given seconds of game time.</summary>
-		public static void Run(float seconds)
-		{
-			int frames = (int)Math.Round(seconds / FrameTime);
-			for (int i = 0; i < frames; i++) Frame();
-		}
-
 		internal static void Destroy(Object obj, float delay)
 		{
 			if (ReferenceEquals(obj, null)) return;
@@ -342,14 +334,11 @@ namespace UnityEngine
 			copy.name = source.name + "(Clone)";
 			copy.transform.position = position ?? source.transform.position;
 			copy.transform.rotation = rotation ?? source.transform.rotation;
-			copy.transform.localScale = source.transform.localScale;
-			if (!loading)
-			{
-				foreach (Transform t in copy.transform.Tree())
-					foreach (Component c in t.gameObject.components) sleeping.Remove(c);
-				if (copy.activeInHierarchy) WakeTree(copy);
-				else foreach (Transform t in copy.transform.Tree()) sleeping.AddRange(t.gameObject.components);
-			}
+			// A copy made while a scene is built wakes with the scene; an inactive one when activated.
+			if (loading)
+				foreach (Transform t in copy.transform.Tree()) sleeping.AddRange(t.gameObject.components);
+			else if (copy.activeInHierarchy)
+				WakeTree(copy);
 			return original is GameObject ? (Object)copy : (Object)map[original];
 		}
 
@@ -371,7 +360,6 @@ namespace UnityEngine
 				Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
 				cc.gameObject = copy;
 				copy.components.Add(cc);
-				sleeping.Add(cc);
 				map[c] = cc;
 			}
 			foreach (Transform child in source.transform.children)
