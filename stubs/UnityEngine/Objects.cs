@@ -213,21 +213,18 @@ namespace UnityEngine
 		[NonSerialized] internal bool started;
 		[NonSerialized] internal List<Coroutine> coroutines = new List<Coroutine>();
 
-		public Coroutine StartCoroutine(IEnumerator routine)
-		{
-			if (routine == null) return null;
-			Coroutine c = new Coroutine(routine, null);
-			coroutines.Add(c);
-			Player.Step(this, c);
-			return c;
-		}
+		public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
 
 		// The method is found by name, private or public; one that returns null starts nothing.
 		public Coroutine StartCoroutine(string methodName)
 		{
 			System.Reflection.MethodInfo method = Player.FindMessage(GetType(), methodName, 0);
 			if (method == null) return null;
-			IEnumerator routine = method.Invoke(this, null) as IEnumerator;
+			return Begin(method.Invoke(this, null) as IEnumerator, methodName);
+		}
+
+		private Coroutine Begin(IEnumerator routine, string methodName)
+		{
 			if (routine == null) return null;
 			Coroutine c = new Coroutine(routine, methodName);
 			coroutines.Add(c);
