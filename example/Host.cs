@@ -11,10 +11,11 @@ public static class Host
 {
 	private static int framesInScene;
 
-	/// <summary>One frame of the player. A scene that comes and goes within one frame, such as
-	/// Proxy, is recorded with the textures it drew.</summary>
+	/// <summary>One frame of the player, none once the game has quit. A scene that comes and goes
+	/// within one frame, such as Proxy, is recorded with the textures it drew.</summary>
 	public static void Frame()
 	{
+		if (Player.QuitRequested) return;
 		string before = Application.loadedLevelName;
 		Player.Frame();
 		framesInScene++;
@@ -40,13 +41,15 @@ public static class Host
 		return new Touch { fingerId = id, position = position, deltaPosition = delta, phase = phase };
 	}
 
-	/// <summary>A one-finger tap at screen pixels (origin bottom left).</summary>
+	/// <summary>A one-finger tap at screen pixels (origin bottom left). After each gesture a frame
+	/// passes with no finger down, as on a phone.</summary>
 	public static void Tap(float x, float y)
 	{
 		Vector2 p = new Vector2(x, y);
 		Input.SimulateTouches(Finger(0, p, new Vector2(0, 0), TouchPhase.Began));
 		Frame();
 		Input.SimulateTouches(Finger(0, p, new Vector2(0, 0), TouchPhase.Ended));
+		Frame();
 		Frame();
 	}
 
@@ -109,6 +112,7 @@ public static class Host
 		}
 		Input.SimulateTouches(Finger(0, p, new Vector2(0, 0), TouchPhase.Ended));
 		Frame();
+		Frame();
 	}
 
 	/// <summary>Two fingers about the screen's centre spread apart by D pixels (negative: pinch).</summary>
@@ -128,6 +132,7 @@ public static class Host
 			Frame();
 		}
 		Input.SimulateTouches(Finger(0, a, new Vector2(0, 0), TouchPhase.Ended), Finger(1, b, new Vector2(0, 0), TouchPhase.Ended));
+		Frame();
 		Frame();
 	}
 

@@ -1,5 +1,5 @@
 // The host's part: starts the boot scene (or --scene NAME), runs frames and takes commands on
-// standard input, one a line, until its end.
+// standard input, one a line, until its end or until the game quits.
 using System;
 using UnityEngine;
 
@@ -43,7 +43,7 @@ public static class Program
 		}
 		Player.Start(scene);
 		string command;
-		while ((command = Console.ReadLine()) != null)
+		while (!Player.QuitRequested && (command = Console.ReadLine()) != null)
 		{
 			try
 			{
@@ -54,6 +54,7 @@ public static class Program
 				Console.WriteLine("bad command: " + command);
 			}
 		}
+		if (Player.QuitRequested) Console.WriteLine("quit");
 		return 0;
 	}
 }

@@ -120,7 +120,7 @@ public class HazardTests
 		Host.TapObject("MazeNode", 3);
 		Host.TapObject("MazeNode", 3);
 		Transform moving = GameObject.Find("MovingPike").transform;
-		Host.Wait(1.1f);
+		Host.Wait(1.04f);
 		Vector3 reached = moving.position;
 		Host.Wait(0.6f);
 		Assert.Equal(reached, moving.position);
