@@ -79,7 +79,7 @@ public static class Build
 	public static Animation Anim(GameObject g, params string[] clips)
 	{
 		Animation a = Add<Animation>(g);
-		foreach (string c in clips) a.AddClip(new AnimationClip(c, 1f), c);
+		foreach (string c in clips) a.AddClip(new AnimationClip(c), c);
 		return a;
 	}
 }

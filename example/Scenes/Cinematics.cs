@@ -89,7 +89,7 @@ public static partial class Scenes
 			GameObject bat = Build.Obj("Bat" + (i + 1), new Vector3(-2 + 2 * i, 3.2f, 1), wobbler.transform);
 			Build.Add<MeshRenderer>(bat).material.mainTexture = Build.Tex("Bat");
 			Animation animation = Build.Add<Animation>(bat);
-			animation.AddClip(new AnimationClip("bat_rotation", 2.5f), "bat_rotation");
+			animation.AddClip(new AnimationClip("bat_rotation"), "bat_rotation");
 			bats.Bats.Add(animation);
 		}
 	}

@@ -20,9 +20,7 @@ namespace UnityEngine
 
 	public enum AudioRolloffMode
 	{
-		Logarithmic,
-		Linear,
-		Custom
+		Linear
 	}
 
 	public class AudioSource : Behaviour
@@ -74,12 +72,9 @@ namespace UnityEngine
 
 	public class AnimationClip : Object
 	{
-		public float length;
-
-		public AnimationClip(string name, float length)
+		public AnimationClip(string name)
 		{
 			this.name = name;
-			this.length = length;
 		}
 	}
 
@@ -90,15 +85,12 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public float time;
 		public float speed = 1f;
-		public float length { get { return clip == null ? 0 : clip.length; } }
 	}
 
 	public class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
 		public List<AnimationState> states = new List<AnimationState>();
-		[NonSerialized] private AnimationState current;
-		[NonSerialized] private float started;
 
 		public void AddClip(AnimationClip newClip, string newName)
 		{
@@ -132,16 +124,9 @@ namespace UnityEngine
 		{
 			AnimationState s = this[animation];
 			if (s == null) return false;
-			current = s;
-			started = Time.time;
 			s.time = 0;
 			Player.Events.Add("animation " + animation + " on " + gameObject.name);
 			return true;
-		}
-
-		public bool isPlaying
-		{
-			get { return current != null && enabled && Time.time < started + current.length / Math.Max(Math.Abs(current.speed), 1e-3f); }
 		}
 
 		public IEnumerator GetEnumerator() { return states.GetEnumerator(); }

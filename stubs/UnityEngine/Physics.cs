@@ -46,12 +46,11 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 
 		internal override void WorldBounds(out Vector3 min, out Vector3 max)
 		{
-			BoundsOf(transform, center, new Vector3(radius * 2, radius * 2, radius * 2), out min, out max);
+			BoundsOf(transform, Vector3.zero, new Vector3(radius * 2, radius * 2, radius * 2), out min, out max);
 		}
 	}
 
@@ -78,7 +77,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
@@ -86,21 +84,12 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider.transform; } }
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public struct LayerMask
 	{
 		/// <summary>The project's layer names; the host sets the user layers.</summary>
 		public static readonly string[] Names = new string[32];
-
-		static LayerMask()
-		{
-			Names[0] = "Default";
-			Names[1] = "TransparentFX";
-			Names[2] = "Ignore Raycast";
-			Names[4] = "Water";
-		}
 
 		public int value;
 
@@ -109,7 +98,6 @@ namespace UnityEngine
 			return Array.IndexOf(Names, layerName);
 		}
 
-		public static implicit operator int(LayerMask mask) { return mask.value; }
 		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 	}
 
@@ -120,7 +108,6 @@ namespace UnityEngine
 		private static HashSet<Pair> touching = new HashSet<Pair>();
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, DefaultRaycastLayers); }
 
 		/// <summary>The nearest enabled collider of an active object in the mask.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
@@ -135,7 +122,7 @@ namespace UnityEngine
 				float d;
 				if (!Intersect(ray, min, max, out d) || d > distance || d >= best) continue;
 				best = d;
-				hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+				hit = new RaycastHit { collider = c, point = ray.GetPoint(d) };
 			}
 			return hit.collider != null;
 		}

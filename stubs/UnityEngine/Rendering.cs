@@ -61,14 +61,10 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public bool emit = true;
-		public int particleCount;
 
-		public void ClearParticles() { particleCount = 0; }
+		public void ClearParticles() { }
 
-		public void Simulate(float deltaTime)
-		{
-			if (emit) particleCount += (int)(deltaTime * 10);
-		}
+		public void Simulate(float deltaTime) { }
 	}
 
 	/// <summary>Its particle count grows while it emits, emissionRate a second from its start.</summary>

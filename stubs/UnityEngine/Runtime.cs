@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float fixedDeltaTime { get { return Player.FrameTime; } }
 		public static float timeSinceLevelLoad { get { return time - levelStart; } }
 	}
 
@@ -59,7 +58,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None,
 		Escape,
 		Space,
 		A, D, E, G, N, Q, S, W,
@@ -185,7 +183,6 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Store.ContainsKey(key); }
 		public static void DeleteKey(string key) { Store.Remove(key); Save(); }
-		public static void DeleteAll() { Store.Clear(); Save(); }
 
 		public static void SetInt(string key, int value) { Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture)); }
