@@ -16,6 +16,14 @@ public static class Build
 		LayerMask.Names[InteractionLayer] = "interaction";
 	}
 
+	/// <summary>The project's quality levels, as Unity's quality settings hold them, and the one
+	/// the player starts at.</summary>
+	public static void Quality()
+	{
+		QualitySettings.names = new string[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+		QualitySettings.SetQualityLevel(3, true);
+	}
+
 	public static GameObject Obj(string name, Vector3 position, Transform parent = null, string tag = null, int layer = 0)
 	{
 		GameObject g = new GameObject(name);

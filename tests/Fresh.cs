@@ -16,6 +16,7 @@ public static class Fresh
 	public static void Game()
 	{
 		Player.Reset();
+		Build.Quality();
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json"));
 		PlayerPrefs.Reload();
 		UnityEngine.Random.seed = 1;

@@ -9,6 +9,7 @@ public static partial class Scenes
 	public static void RegisterAll()
 	{
 		Build.Layers();
+		Build.Quality();
 		RegisterStart();
 		RegisterMenus();
 		RegisterCampaign();

@@ -10,7 +10,7 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 
-		/// <summary>Centre and half size of the world-space box that holds the collider.</summary>
+		/// <summary>The least and greatest corners of the world-space box that holds the collider.</summary>
 		internal virtual void WorldBounds(out Vector3 min, out Vector3 max)
 		{
 			min = max = transform.position;
@@ -106,6 +106,8 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
 		private static HashSet<Pair> touching = new HashSet<Pair>();
+
+		internal static void ForgetContacts() { touching.Clear(); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
 

@@ -150,7 +150,7 @@ namespace UnityEngine
 		{
 			if (!builders.ContainsKey(name))
 			{
-				Events.Add("log Level '" + name + "' couldn't be loaded");
+				Events.Add("log no scene " + name);
 				return;
 			}
 			foreach (GameObject g in live.ToArray())
@@ -315,7 +315,7 @@ namespace UnityEngine
 		// references into the copied tree point at the copies.
 		internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
 		{
-			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (original == null) throw new ArgumentException("Instantiate: no object to copy");
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceComparer.Instance);
 			bool wasLoading = loading;
@@ -433,6 +433,8 @@ namespace UnityEngine
 			QuitRequested = false;
 			Input.Clear();
 			Application.isPlaying = true;
+			QualitySettings.level = 0;
+			Physics.ForgetContacts();
 		}
 	}
 

@@ -222,10 +222,11 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>The host sets the project's levels and the one the player starts at.</summary>
 	public static class QualitySettings
 	{
-		public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		private static int level = 3;
+		public static string[] names = new string[0];
+		internal static int level;
 
 		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
