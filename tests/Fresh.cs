@@ -8,6 +8,8 @@ using UnityEngine;
 /// <summary>A new player with empty PlayerPrefs in a file of its own, as on a new install.</summary>
 public static class Fresh
 {
+	private static string prefsFile;
+
 	static Fresh()
 	{
 		Scenes.RegisterAll();
@@ -17,7 +19,10 @@ public static class Fresh
 	{
 		Player.Reset();
 		Build.Quality();
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json"));
+		// The previous game's file goes; each game writes a new one.
+		if (prefsFile != null) File.Delete(prefsFile);
+		prefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
 		PlayerPrefs.Reload();
 		UnityEngine.Random.seed = 1;
 		Localization.SelectedLanguage = Localization.LanguageEnum.ENG;
