@@ -26,7 +26,6 @@ public class LevelBuilder
 {
 	public const float TileSize = 3f;
 	public readonly Dictionary<string, Transform> Tiles = new Dictionary<string, Transform>();
-	public GameInteractionScript Game;
 
 	public static Vector3 Side(char side)
 	{
@@ -220,7 +219,6 @@ public static partial class Scenes
 		GameObject interaction = Build.Obj("_GameInteraction", Vector3.zero);
 		AudioSource common = Build.Add<AudioSource>(interaction);
 		GameInteractionScript game = Build.Add<GameInteractionScript>(interaction);
-		b.Game = game;
 		game.MaxlevelTime = map.Time;
 		game.MinimumVampiresToSave = map.Save;
 		game.GoldSavedVampires = map.GoldSaved;
