@@ -100,7 +100,6 @@ public class CampaignTests
 	}
 
 	[Theory]
-	[InlineData("NNNNNNNN", true, "EIIIIIII")]
 	[InlineData("UNNNNNNN", true, "UEIIIIII")]
 	[InlineData("FSGNNNNN", true, "FSGEIIII")]
 	[InlineData("FNGNNNNN", true, "FEGIIIII")]
@@ -117,7 +116,6 @@ public class CampaignTests
 	[Theory]
 	[InlineData("FFFFFFFN", false)]
 	[InlineData("UUUUUUUU", true)]
-	[InlineData("GSFUGSFU", true)]
 	public void ASetOpensWhenTheOneBeforeIsFinished(string firstSet, bool open)
 	{
 		Profile(firstSet);

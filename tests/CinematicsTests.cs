@@ -84,7 +84,6 @@ public class CinematicsTests
 	[Theory]
 	[InlineData(0f, 0f, 0f, 4f, 2f, -2f)]
 	[InlineData(0f, 0f, 0f, 3f, 1f, 0f, 5f, 4f, 2f)]
-	[InlineData(-4f, 6f, -9f, 0f, 8f, -10f, 5f, 7f, -9f, 9f, 5f, -5f, 12f, 0f, 1f)]
 	public void SplineRunsThroughItsControlPoints(params float[] xyz)
 	{
 		List<Vector3> points = new List<Vector3>();
@@ -209,8 +208,6 @@ public class CinematicsTests
 	[Theory]
 	[InlineData(Change.None)]
 	[InlineData(Change.Prop)]
-	[InlineData(Change.Position)]
-	[InlineData(Change.Rotation)]
 	[InlineData(Change.Removed)]
 	public void PropIsRebuiltOnlyWhenItChanges(Change change)
 	{

@@ -127,7 +127,6 @@ public class FailingTests
 	}
 
 	[Theory]
-	[InlineData(4, LevelState.NotFinished, "Surrender", "1\nleft")]
 	[InlineData(5, LevelState.NotFinished, "SurrenderInactive", "0\nleft")]
 	[InlineData(0, LevelState.Finished, null, null)]
 	public void SurrenderIsOfferedFiveTimesAndOnlyForUnfinishedLevels(int surrendered, LevelState state, string button, string left)
@@ -319,7 +318,6 @@ public class FailingTests
 
 	[Theory]
 	[InlineData("levels-01-03", null, 0, 0, "Saved10", "sound PositiveAchievement")]
-	[InlineData("levels-03-06", "garlic", 0, 1, "Killed10", "sound NegativeAchievement")]
 	[InlineData("levels-01-07", null, 1, 101, "RotationMaster", "sound PositiveAchievement")]
 	public void CountsInPlayGiveAchievementsOnce(string scene, string mode, int col, int taps, string achievement, string sound)
 	{

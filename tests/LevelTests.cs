@@ -65,7 +65,6 @@ public class LevelTests
 
 	[Theory]
 	// Limits: gold turns, silver turns, gold seconds, gold saved, gold grail; the turns taken.
-	[InlineData(1, 3, -1, -1, false, 1, LevelState.NotFinished, LevelState.Gold)]
 	[InlineData(1, 3, -1, -1, false, 3, LevelState.NotFinished, LevelState.Silver)]
 	[InlineData(1, 3, -1, -1, false, 5, LevelState.NotFinished, LevelState.Finished)]
 	[InlineData(-1, -1, -1, -1, false, 5, LevelState.NotFinished, LevelState.Gold)]

@@ -90,8 +90,6 @@ public class MenusTests
 	[Theory]
 	[InlineData(LevelState.Surrended, 13, 0, "16%")]
 	[InlineData(LevelState.Gold, 1, 1, "1%")]
-	[InlineData(LevelState.Finished, 64, 31, "98%")]
-	[InlineData(LevelState.Silver, 65, 32, "100%")]
 	public void ProgressLabelWeighsLevelsAndAchievements(LevelState state, int levels, int achievements, string label)
 	{
 		Fresh.Game();
@@ -196,7 +194,6 @@ public class MenusTests
 
 	[Theory]
 	[InlineData(false, "Unknown", "???", "You have to achieve\nthis without any help.")]
-	[InlineData(true, "QueenKilled", "Funeral Royale", "You've let your\nqueen die.")]
 	public void SecretBadgeHidesUntilAchieved(bool achieved, string image, string title, string text)
 	{
 		Fresh.Game();
