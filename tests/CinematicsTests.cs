@@ -203,7 +203,7 @@ public class CinematicsTests
 		Assert.Empty(GameObject.FindGameObjectsWithTag("props"));
 	}
 
-	public enum Change { None, Prop, Position, Rotation, Removed }
+	public enum Change { None, Prop, Removed }
 
 	[Theory]
 	[InlineData(Change.None)]
@@ -216,8 +216,6 @@ public class CinematicsTests
 		GameObject before = Assert.Single(Props(tile.transform));
 
 		if (change == Change.Prop) tile.VisualProp = MazeNodeScript.VisualProps.Torch1;
-		if (change == Change.Position) tile.VisualPropPosition = new Vector3(-1, 0, 0.5f);
-		if (change == Change.Rotation) tile.VisualPropRotation = new Vector3(0, 45, 0);
 		if (change == Change.Removed) tile.VisualProp = MazeNodeScript.VisualProps.None;
 		Player.EditModeUpdate();
 

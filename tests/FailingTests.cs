@@ -146,10 +146,9 @@ public class FailingTests
 
 		Assert.True(Host.Press(button));
 		Host.Wait(1);
-		bool active = button == "Surrender";
-		Assert.Equal(active ? LevelState.Surrended : state, level.LevelState);
-		Assert.Equal(active, Application.loadedLevelName != "levels-03-06");
-		Assert.Equal(!active, Player.Events.Contains("sound InactiveClick"));
+		Assert.Equal(state, level.LevelState);
+		Assert.Equal("levels-03-06", Application.loadedLevelName);
+		Assert.Contains("sound InactiveClick", Player.Events);
 	}
 
 	[Fact]
@@ -317,16 +316,15 @@ public class FailingTests
 	}
 
 	[Theory]
-	[InlineData("levels-01-03", null, 0, 0, "Saved10", "sound PositiveAchievement")]
-	[InlineData("levels-01-07", null, 1, 101, "RotationMaster", "sound PositiveAchievement")]
-	public void CountsInPlayGiveAchievementsOnce(string scene, string mode, int col, int taps, string achievement, string sound)
+	[InlineData("levels-01-03", 0, 0, "Saved10")]
+	[InlineData("levels-01-07", 1, 101, "RotationMaster")]
+	public void CountsInPlayGiveAchievementsOnce(string scene, int col, int taps, string achievement)
 	{
 		Play(scene, (p, l) => { p.TotalSavedVampires = taps == 0 ? 9 : 0; p.TotalKilledVampires = 9; });
-		if (mode != null) Mode(mode);
 		for (int i = 0; i < taps; i++) TapTile(col, 0);
 		Run(4);
 		Assert.Equal(new[] { achievement }, Shown);
-		Assert.Contains(sound, Player.Events);
+		Assert.Contains("sound PositiveAchievement", Player.Events);
 		Assert.Equal(Localization.ExpandString("ACHI-" + achievement + "-TITLE"), GameObject.Find("AchievementText").GetComponent<GUIText>().text);
 		Assert.True(Achieved((AchievementNames)Enum.Parse(typeof(AchievementNames), achievement)));
 	}

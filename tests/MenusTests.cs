@@ -192,20 +192,18 @@ public class MenusTests
 		Assert.True(Fresh.WaitFor("MainMenu"));
 	}
 
-	[Theory]
-	[InlineData(false, "Unknown", "???", "You have to achieve\nthis without any help.")]
-	public void SecretBadgeHidesUntilAchieved(bool achieved, string image, string title, string text)
+	[Fact]
+	public void SecretBadgeHidesUntilAchieved()
 	{
 		Fresh.Game();
 		Achievements achievements = ProfileProvider.CurrentProfile().Achievements;
-		if (achieved) achievements.SetAchievement(AchievementNames.QueenKilled);
 		Player.Start("MainMenu_achievements");
 		int k = 1 + achievements.AchievementsList.FindIndex(a => a.NameEnum == AchievementNames.QueenKilled);
 
-		Assert.Equal("Textures/GUI/Achievements/" + image, Texture("Badge(Clone)", k));
+		Assert.Equal("Textures/GUI/Achievements/Unknown", Texture("Badge(Clone)", k));
 		Host.TapObject("Badge(Clone)", k);
 		Host.Wait(0.5f);
-		Assert.Equal(title, Text("AchievementName").text);
-		Assert.Equal("Description:\n" + text, Text("AchievementDescription").text);
+		Assert.Equal("???", Text("AchievementName").text);
+		Assert.Equal("Description:\nYou have to achieve\nthis without any help.", Text("AchievementDescription").text);
 	}
 }
