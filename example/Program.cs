@@ -54,7 +54,8 @@ public static class Program
 				Console.WriteLine("bad command: " + command);
 			}
 		}
-		if (Player.QuitRequested) Console.WriteLine("quit");
+		// The game has quit: a last print shows what it did before.
+		if (Player.QuitRequested) Console.Write(Host.PrintScreen());
 		return 0;
 	}
 }

@@ -239,22 +239,47 @@ public class HazardTests
 	{
 		Play("levels-06-01");
 		Host.Wait(3);
-		Assert.Equal(1, Count("sound PlatePressed"));
-		Assert.Equal(1, Player.Objects().Count(g => g.name == "PlateIdleParticles"));
+		Assert.Equal(2, Count("sound PlatePressed"));
+		Assert.Equal(2, Player.Objects().Count(g => g.name == "PlateIdleParticles"));
 		Assert.NotNull(GameObject.Find("PlateParticles(Clone)"));
 		Assert.Equal(-0.9f, Host.Named("PlateButton").transform.position.y, 2);
+		Assert.Equal(90, Yaw("lockIt"));
 		Assert.Equal(0, Yaw("nodeToRotate"));
 		Host.Wait(1);
 		Assert.Equal(90, Yaw("nodeToRotate"));
 		Host.Wait(18);
-		// The vampire crossed the first plate again on its way back, and reached the crypt.
-		Assert.Equal(2, Count("sound PlatePressed"));
-		Assert.Equal(2, Count("animation wheel_turn on PlateWheel"));
-		Assert.Equal(-0.9f, Host.Named("PlateButton").transform.position.y, 2);
+		// The vampire turned back at the first turned tile and met the locked one.
+		Assert.Equal(4, Count("sound PlatePressed"));
+		Assert.Equal(4, Count("animation wheel_turn on PlateWheel"));
 		Assert.Equal(90, Yaw("nodeToRotate"));
 		Assert.Equal(new[] { 90f, 90f }, new[] { Yaw("RotatedNode", 1), Yaw("RotatedNode", 2) });
 		Assert.Null(GameObject.Find("NodeToRotate"));
+		Assert.Equal(90, Yaw("Home"));
 		Assert.Contains("sound VampireHome", Player.Events);
+	}
+
+	[Theory]
+	[InlineData("levels-06-02", "Home")]
+	[InlineData("levels-06-03", "Home")]
+	[InlineData("levels-06-06", "Home")]
+	[InlineData("levels-06-05", "nodeToRotate NodeToRotate")]
+	[InlineData("levels-07-07", "Line_FF_trigger1 Line_FF_trigger2 Home")]
+	[InlineData("levels-06-04", null)]
+	[InlineData("levels-07-04", null)]
+	[InlineData("levels-08-04", null)]
+	public void EachPlateRoutineTurnsOrPutsOutWhatItNamesOnTheWayHome(string scene, string turned)
+	{
+		Play(scene);
+		GameObject gun = GameObject.Find("Gun_Trap");
+		Host.Wait(12);
+		Assert.Equal(Player.Objects().Count(g => g.name == "PressurePlate"), Count("sound PlatePressed"));
+		foreach (string name in (turned ?? "").Split(' ', System.StringSplitOptions.RemoveEmptyEntries)) Assert.Equal(90, Yaw(name));
+		Assert.Empty(GameObject.FindGameObjectsWithTag("lightColider"));
+		Assert.Empty(GameObject.FindGameObjectsWithTag("mirrorBeam"));
+		if (gun != null) Assert.False(gun.GetComponent<GunScript>().enabled);
+		Assert.Contains("sound VampireHome", Player.Events);
+		Assert.Equal(0, ProfileProvider.CurrentProfile().TotalKilledVampires);
+		NoExceptions();
 	}
 
 	[Fact]

@@ -64,21 +64,19 @@ public class LevelTests
 	}
 
 	[Theory]
-	// Limits: gold turns, silver turns, gold seconds, gold saved, gold grail; the turns taken.
-	[InlineData(1, 3, -1, -1, false, 3, LevelState.NotFinished, LevelState.Silver)]
-	[InlineData(1, 3, -1, -1, false, 5, LevelState.NotFinished, LevelState.Finished)]
-	[InlineData(-1, -1, -1, -1, false, 5, LevelState.NotFinished, LevelState.Gold)]
-	[InlineData(-1, -1, 1, -1, false, 1, LevelState.NotFinished, LevelState.Silver)]
-	[InlineData(-1, -1, -1, 2, false, 1, LevelState.NotFinished, LevelState.Silver)]
-	[InlineData(-1, -1, -1, -1, true, 1, LevelState.NotFinished, LevelState.Silver)]
-	[InlineData(1, 3, -1, -1, false, 5, LevelState.Gold, LevelState.Gold)]
-	public void MedalFollowsEachLimitAndTheStateIsOnlyRaised(int goldTurns, int silverTurns, float goldTime, int goldSaved, bool goldGrail, int turns, LevelState before, LevelState expected)
+	// Limits: gold turns, silver turns, gold saved, gold grail; the turns taken.
+	[InlineData(1, 3, -1, false, 3, LevelState.NotFinished, LevelState.Silver)]
+	[InlineData(1, 3, -1, false, 5, LevelState.NotFinished, LevelState.Finished)]
+	[InlineData(-1, -1, -1, false, 5, LevelState.NotFinished, LevelState.Gold)]
+	[InlineData(-1, -1, 2, false, 1, LevelState.NotFinished, LevelState.Silver)]
+	[InlineData(-1, -1, -1, true, 1, LevelState.NotFinished, LevelState.Silver)]
+	[InlineData(1, 3, -1, false, 5, LevelState.Gold, LevelState.Gold)]
+	public void MedalFollowsEachLimitAndTheStateIsOnlyRaised(int goldTurns, int silverTurns, int goldSaved, bool goldGrail, int turns, LevelState before, LevelState expected)
 	{
 		Level level = Play("levels-01-01", before);
 		GameInteractionScript game = GameObject.Find("_GameInteraction").GetComponent<GameInteractionScript>();
 		game.GoldRotations = goldTurns;
 		game.SilverRotations = silverTurns;
-		game.GoldLevelTime = goldTime;
 		game.GoldSavedVampires = goldSaved;
 		game.GoldGrail = goldGrail;
 
@@ -91,6 +89,22 @@ public class LevelTests
 		Assert.Equal(expected, level.LevelState);
 		Assert.Equal(before != expected, ProfileProvider.CurrentLevelStateChanged);
 		Assert.Equal(expected == LevelState.Gold && before != LevelState.Gold, Player.Events.Contains("sound GoldMedal"));
+	}
+
+	[Theory]
+	[InlineData(3f, LevelState.Silver)]
+	[InlineData(8f, LevelState.Finished)]
+	public void WaitingBeforeTheWinningTurnCostsTheTimedMedal(float wait, LevelState expected)
+	{
+		Level level = Play("levels-01-08");
+		Assert.Contains("0:05", Labels());
+		Assert.Contains("0:10", Labels());
+		Assert.True(Host.Press("Play"));
+		Host.Wait(0.2f + wait);
+		Assert.True(Host.TapObject("MazeNode", 2));
+		WaitForLabel("1 needed / 1 saved");
+		Host.Wait(2);
+		Assert.Equal(expected, level.LevelState);
 	}
 
 	[Fact]
@@ -208,7 +222,9 @@ public class LevelTests
 		Assert.Equal(6f, CameraAt.y, 2);
 		Host.Pinch(600);
 		Assert.Equal(4f, CameraAt.y, 2);
+		// A drag right after a pinch pans: the two-finger state ends with the fingers.
 		Host.Drag(512, 384, -40, 0);
+		Assert.True(CameraAt.x > 0);
 		Vector3 chosen = CameraAt;
 
 		Assert.True(Host.Press("Play"));

@@ -49,6 +49,10 @@ public class MenusTests
 		Assert.False(Player.QuitRequested);
 		Host.TapObject("Yes");
 		Assert.True(Player.QuitRequested);
+		// The host runs no frame after the game has quit.
+		float quitAt = Time.time;
+		Host.Wait(1);
+		Assert.Equal(quitAt, Time.time);
 	}
 
 	[Fact]

@@ -117,6 +117,13 @@ public static partial class Scenes
 			Vampires = new[] { "R 0 0 W" },
 			GoldTurns = 1, SilverTurns = 3
 		},
+		// Won by turning the middle tile once: gold within 5 s, silver within 10 s.
+		["levels-01-08"] = new LevelMap
+		{
+			Rows = new[] { "EW* NS EW* H:W" },
+			Vampires = new[] { "R 0 0 W" },
+			GoldTime = 5, SilverTime = 10
+		},
 		// A red vampire turns left at the crossroads, to the crypt.
 		["levels-01-05"] = new LevelMap
 		{

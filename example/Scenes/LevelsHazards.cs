@@ -105,22 +105,48 @@ public static partial class Scenes
 			}
 		};
 
-		// Pressure plates: the first turns `nodeToRotate` (trigger06_01), the second every
-		// `NodeToRotate` (RotateNodes), each opening the way on.
-		Maps["levels-06-01"] = new LevelMap
+		// Pressure plates: the first turns `nodeToRotate` (trigger06_01) too late, so the vampire
+		// turns back, where `lockIt` (trigger06_01_lock) has closed the way; the third turns every
+		// `NodeToRotate` (RotateNodes), the fourth the crypt (trigger06_01real), each opening the way on.
+		Maps["levels-06-01"] = PlateRow("EW* EW* NS* EW* EW* NS* NS* H:S*", b =>
 		{
-			Rows = new[] { "EW* EW* NS* EW* EW* NS* NS* H:W*" },
-			Vampires = new[] { "R 0 0 W" },
-			Time = 90f,
-			Extra = b =>
-			{
-				b.Tile(2, 0).name = "nodeToRotate";
-				b.Tile(5, 0).name = "NodeToRotate";
-				b.Tile(6, 0).name = "NodeToRotate";
-				Plate(LevelBuilder.Centre(1, 0), "trigger06_01");
-				Plate(LevelBuilder.Centre(3, 0), "RotateNodes");
-			}
-		};
+			b.Tile(0, 0).name = "lockIt";
+			b.Tile(2, 0).name = "nodeToRotate";
+			b.Tile(5, 0).name = "NodeToRotate";
+			b.Tile(6, 0).name = "NodeToRotate";
+		}, "0 trigger06_01_lock", "1 trigger06_01", "3 RotateNodes", "4 trigger06_01real");
+		Maps["levels-06-01"].Time = 90f;
+		// A plate turns the crypt to face the vampire.
+		Maps["levels-06-02"] = PlateRow("EW* EW* EW* H:S*", null, "1 trigger06_02");
+		Maps["levels-06-03"] = PlateRow("EW* EW* EW* H:S*", null, "1 RotateHome");
+		Maps["levels-06-06"] = PlateRow("EW* EW* EW* H:S*", null, "1 trigger06_06");
+		// Two plates each put out a light on the way on.
+		Maps["levels-06-04"] = PlateRow("EW* EW* EW* EW* H:W*", b =>
+		{
+			LightTrap(LevelBuilder.Centre(2, 0), "LightToTurnOff1");
+			LightTrap(LevelBuilder.Centre(3, 0), "LightToTurnOff2");
+		}, "0 TurnOffLight1", "1 TurnOffLight2");
+		// Two plates each turn a tile on the way on: `nodeToRotate` (_testCoroutine), then
+		// `NodeToRotate` (RotateNode).
+		Maps["levels-06-05"] = PlateRow("EW* EW* EW* NS* NS* H:W*", b =>
+		{
+			b.Tile(3, 0).name = "nodeToRotate";
+			b.Tile(4, 0).name = "NodeToRotate";
+		}, "1 _testCoroutine", "2 RotateNode");
+		// A plate stops the gun firing across the way (trigger07_04).
+		Maps["levels-07-04"] = PlateRow("EW* EW* EW* EW* H:W*",
+			b => Gun(LevelBuilder.Centre(3, -1), Quaternion.Euler(0, 90, 0), 1f, 3f), "1 trigger07_04");
+		// Plates put out both lights, turn the two tiles `Line_FF_trigger1`/`2` and the crypt.
+		Maps["levels-07-07"] = PlateRow("EW* EW* EW* EW* EW* EW* NS* NS* H:S*", b =>
+		{
+			LightTrap(LevelBuilder.Centre(2, 0), "Line_FF_Light1");
+			LightTrap(LevelBuilder.Centre(3, 0), "Line_FF_Light2");
+			b.Tile(6, 0).name = "Line_FF_trigger1";
+			b.Tile(7, 0).name = "Line_FF_trigger2";
+		}, "0 trigger07_07_turnOffLights", "1 trigger07_07_rotateTrigger1", "4 trigger07_07_rotateTrigger2", "5 trigger07_07_rotateHome");
+		// A plate puts out the mirror whose beam lights the way on (trigger08_04_DestroyMirror).
+		Maps["levels-08-04"] = PlateRow("EW* EW* EW* EW* H:W*",
+			b => Mirror(LevelBuilder.Centre(3, 0), 3f, "Mirror_Trap_ToKill"), "1 trigger08_04_DestroyMirror");
 
 		// Miner: it lays mines along row 0 and runs off when the vampire comes near or after 5 s.
 		Maps["levels-07-01"] = new LevelMap
@@ -175,9 +201,9 @@ public static partial class Scenes
 		return Build.Obj(name, at, null, "trap");
 	}
 
-	static void LightTrap(Vector3 at)
+	static void LightTrap(Vector3 at, string name = "Light_Trap")
 	{
-		GameObject trap = Trap("Light_Trap", at);
+		GameObject trap = Trap(name, at);
 		Tagged("light", at, "lightColider", new Vector3(1.4f, 1, 1.4f), "LightBeam", trap.transform);
 	}
 
@@ -220,9 +246,9 @@ public static partial class Scenes
 	}
 
 	/// <summary>A mirror above a tile; its beam, a sibling of the turning head, lights the tile.</summary>
-	static MirrorScript Mirror(Vector3 tile, float step)
+	static MirrorScript Mirror(Vector3 tile, float step, string name = "Mirror_Trap")
 	{
-		GameObject trap = Trap("Mirror_Trap", tile + new Vector3(0, 2, 0));
+		GameObject trap = Trap(name, tile + new Vector3(0, 2, 0));
 		AudioSource loop = Build.Add<AudioSource>(trap);
 		loop.clip = Build.Clip("MirrorTurning");
 		loop.loop = true;
@@ -273,6 +299,22 @@ public static partial class Scenes
 		TrapDestroyerScript destroyer = Build.Add<TrapDestroyerScript>(sight);
 		destroyer.TrapExplosionEffect = Shown("TrapExplosion");
 		destroyer.BeamObject = Shown("QueenBeam");
+	}
+
+	/// <summary>A row the red vampire walks east along, with plates "COL ROUTINE" at tile centres.</summary>
+	static LevelMap PlateRow(string row, Action<LevelBuilder> extra, params string[] plates)
+	{
+		return new LevelMap
+		{
+			Rows = new[] { row },
+			Vampires = new[] { "R 0 0 W" },
+			Extra = b =>
+			{
+				extra?.Invoke(b);
+				foreach (string plate in plates)
+					Plate(LevelBuilder.Centre(int.Parse(plate.Split(' ')[0]), 0), plate.Split(' ')[1]);
+			}
+		};
 	}
 
 	/// <summary>A pressure plate running the named routine of TriggerScript once.</summary>
