@@ -248,9 +248,11 @@ public class HazardTests
 		Host.Wait(1);
 		Assert.Equal(90, Yaw("nodeToRotate"));
 		Host.Wait(18);
-		// The vampire turned back at the first turned tile and met the locked one.
+		// The vampire turned back at the first turned tile, crossed the first plate again and met
+		// the locked tile, then reached the crypt.
 		Assert.Equal(4, Count("sound PlatePressed"));
 		Assert.Equal(4, Count("animation wheel_turn on PlateWheel"));
+		Assert.Equal(-0.9f, Host.Named("PlateButton", 2).transform.position.y, 2);
 		Assert.Equal(90, Yaw("nodeToRotate"));
 		Assert.Equal(new[] { 90f, 90f }, new[] { Yaw("RotatedNode", 1), Yaw("RotatedNode", 2) });
 		Assert.Null(GameObject.Find("NodeToRotate"));
