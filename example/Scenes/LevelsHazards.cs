@@ -312,7 +312,10 @@ public static partial class Scenes
 			{
 				extra?.Invoke(b);
 				foreach (string plate in plates)
-					Plate(LevelBuilder.Centre(int.Parse(plate.Split(' ')[0]), 0), plate.Split(' ')[1]);
+				{
+					string[] w = plate.Split(' ');
+					Plate(LevelBuilder.Centre(int.Parse(w[0]), 0), w[1]);
+				}
 			}
 		};
 	}
