@@ -310,6 +310,21 @@ public class GameInteractionScript : MonoBehaviour, IGameLogic {
 		
 		currentPauseType = pauseType;
 		
+		// The clock is settled before the switch: a tutorial with no page to show resumes play
+		// from inside it, and that nested call must find this pause's start already taken.
+		// Example: the level loads at 0, play pauses at 10 s and resumes at 25 s.
+		// cumulativePauseTime grows by 15, so at 30 s GetCurrentLevelTime reports 15.
+		float tNow = Time.timeSinceLevelLoad ;
+		if (newPauseTypeIsNone) {
+			float pauseLength = tNow - timeOfPauseStart;
+			cumulativePauseTime += pauseLength;
+		} else if (currentPauseTypeIsNone) {
+			// Snapshot of game time at the moment play stops. GetCurrentLevelTime returns it for
+			// as long as any pause type is active.
+			gameTimeOfPauseStart = tNow - cumulativePauseTime ;
+			timeOfPauseStart = tNow; 
+		}
+		
 		switch (pauseType) {
 			case PauseType.None :
 				SetCameraEffects(false);
@@ -363,18 +378,6 @@ public class GameInteractionScript : MonoBehaviour, IGameLogic {
 				break;
 			default :
 				break;
-		}
-		// Example: the level loads at 0, play pauses at 10 s and resumes at 25 s.
-		// cumulativePauseTime grows by 15, so at 30 s GetCurrentLevelTime reports 15.
-		float tNow = Time.timeSinceLevelLoad ;
-		if (newPauseTypeIsNone) {
-			float pauseLength = tNow - timeOfPauseStart;
-			cumulativePauseTime += pauseLength;
-		} else if (currentPauseTypeIsNone) {
-			// Snapshot of game time at the moment play stops. GetCurrentLevelTime returns it for
-			// as long as any pause type is active.
-			gameTimeOfPauseStart = tNow - cumulativePauseTime ;
-			timeOfPauseStart = tNow; 
 		}
 	}
 	
@@ -1152,7 +1155,7 @@ public class GameInteractionScript : MonoBehaviour, IGameLogic {
 	}
 	
 	public bool NextTutorialPage() {
-		if (tutorialTextItems == null) {
+		if (tutorialTextItems == null || currentTutorialClusterIndex >= tutorialTextItems.Length) {
 			return false;
 		}
 		

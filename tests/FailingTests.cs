@@ -251,6 +251,24 @@ public class FailingTests
 		Host.Wait(0.5f);
 		Assert.False(Drawn("TutorialNext"));
 		Assert.NotEqual(at, vampire.position);
+		// A trigger past the level's last cluster has no page: play goes on.
+		Build.Trigger(Build.Obj("TutorialTrigger", vampire.position, null, "tutorial"), Vector3.one);
+		Host.Wait(0.5f);
+		Assert.False(GameLogicCommon.GetGameScript().IsPause());
+	}
+
+	[Fact]
+	public void ATriggerWithNoPagesResumesAtOnceAndTheLevelClockRunsOn()
+	{
+		Play("levels-01-08");
+		Host.Wait(2);
+		IGameLogic game = GameLogicCommon.GetGameScript();
+		float before = game.GetCurrentLevelTime();
+		Vector3 at = GameObject.FindGameObjectWithTag("vampire").transform.position;
+		Build.Trigger(Build.Obj("TutorialTrigger", at, null, "tutorial"), Vector3.one);
+		Host.Wait(1);
+		Assert.False(game.IsPause());
+		Assert.InRange(game.GetCurrentLevelTime() - before, 0.95f, 1.05f);
 	}
 
 	[Fact]
