@@ -12,7 +12,7 @@ public class MusicObject
 
 /// <summary>
 /// Persists across scenes, plays IntroMusic in a loop while IsIntroScreen is set, then fades it out
-/// and cycles MusicObjects in shuffled order.
+/// and cycles MusicObjects in shuffled order, or in list order when Randomized is off.
 /// </summary>
 public class MusicJukeboxScript : MonoBehaviour {	
 	
@@ -28,8 +28,8 @@ public class MusicJukeboxScript : MonoBehaviour {
 	private bool IntroMusicPlaying = true;
 	private bool wasShuffled = false;
 	/// <summary>
-	/// Used in place of a second random shuffle; every index must be smaller than
-	/// MusicObjects.Count or the indexing into played fails.
+	/// Used in place of a second random shuffle while the playlist has exactly as many tracks as
+	/// the table has entries; any other playlist is shuffled again each round.
 	/// </summary>
 	private List<int> MixTable = new List<int>{3,2,0,6,1,5,7,4};
 	
@@ -60,9 +60,15 @@ public class MusicJukeboxScript : MonoBehaviour {
 	
 	private void AlternateMixClips()
 	{
+		if (!Randomized)
+		{
+			// MixClips keeps the list order when the tracks are not randomized.
+			MixClips();
+			return;
+		}
 		notPlayed.Clear();
 		List<MusicObject> list = new List<MusicObject>(MusicObjects);
-		if(!wasShuffled)
+		if(!wasShuffled || played.Count != MixTable.Count)
 		{
 			List<int> startingTracks = new List<int>();
 			int p = 0;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,5 +27,23 @@ public class StartTests
 		Assert.Same(jukebox, GameObject.Find("MusicJukebox"));
 		Assert.Equal("Track1", jukebox.audio.clip.name);
 		Assert.True(jukebox.audio.isPlaying);
+	}
+
+	[Fact]
+	public void APlaylistOfOtherThanEightTracksPlaysOnAfterItsFirstRound()
+	{
+		Player.RegisterScene("ThreeTracks", () =>
+		{
+			GameObject box = Build.Obj("MusicJukebox", Vector3.zero);
+			Build.Add<AudioSource>(box);
+			MusicJukeboxScript script = Build.Add<MusicJukeboxScript>(box);
+			script.MusicObjects = new List<MusicObject>();
+			for (int i = 1; i <= 3; i++) script.MusicObjects.Add(new MusicObject { MusicClip = Build.Clip("Track" + i, 1f) });
+		});
+		Fresh.Start("ThreeTracks");
+		MusicJukeboxScript.IsIntroScreen = false;
+		Host.Wait(20);
+		Assert.InRange(Player.Events.Count(e => e.StartsWith("sound Track")), 6, 7);
+		Assert.DoesNotContain(Player.Events, e => e.StartsWith("exception"));
 	}
 }
