@@ -68,7 +68,6 @@ public class MinerScript : MonoBehaviour {
 			foreach (var script in vamps)
 			{
 				float distance = Vector3.Distance(script.transform.position, transform.position);
-				// Escape can be called several times in one step if several vampires are close.
 				if (distance <= escapeDistance)
 					Escape();
 			}
@@ -82,6 +81,9 @@ public class MinerScript : MonoBehaviour {
 	
 	void Escape()
 	{
+		// Several close vampires, or the timed escape, call this in one step; the miner escapes once.
+		if (escaping)
+			return;
 		foreach (var psys in escapeParticleSystems)
 		{
 			psys.enableEmission = true;

@@ -26,7 +26,9 @@ using System.Collections.Generic;
     	void OnTriggerEnter(Collider collider) 
 		{
 			// Trap colliders sit on a child object; the trap registered with the game logic is the
-			// collider's parent.
+			// collider's parent. A collider without a parent is no trap.
+			if (collider.transform.parent == null)
+				return;
 			GameObject gameObject = collider.transform.parent.gameObject;
 			DestroyTrap(gameObject);
 		}

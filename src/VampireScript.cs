@@ -21,6 +21,7 @@ public class VampireScript : MonoBehaviour
     Transform centralWP;
 
     bool movementEnabled;
+    bool dying;
 
     IGameLogic gameScript;
     float originalVampireSpeed;
@@ -256,12 +257,13 @@ public class VampireScript : MonoBehaviour
 
     public void DieInPain()
     {
-        // Unity's overloaded equality makes this true once the object has been destroyed, which
-        // guards against a second lethal trigger in the same frame.
-        if (this == null)
+        // Unity's overloaded equality makes this true once the object has been destroyed; dying
+        // guards against a second lethal trigger before the delayed destroy.
+        if (this == null || dying)
         {
             return;
         }
+        dying = true;
 
         SkinnedMeshRenderer skinnedMeshRenderer = GetComponentInChildren<SkinnedMeshRenderer>();
         // The mesh is hidden at once while the object lives 0.1 seconds more for the sound and
@@ -357,6 +359,10 @@ public class VampireScript : MonoBehaviour
         switch (vampireType)
         {
             case VampireType.RandomMove:
+                if (waypoints.Length < 2)
+                {
+                    break;
+                }
                 // The integer Range excludes the upper bound, so this picks among Length-1 values,
                 // and the increment skips the entry. With 4 waypoints and entry 1, picks 0,1,2 map
                 // to 0,2,3.

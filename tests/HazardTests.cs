@@ -39,6 +39,18 @@ public class HazardTests
 		NoExceptions();
 	}
 
+	[Fact]
+	public void TwoHazardsAtOnceKillAVampireOnce()
+	{
+		GameInteractionScript game = Play("levels-01-01");
+		Vector3 at = game.GetVampires().First().transform.position;
+		Build.Trigger(Build.Obj("LightBeam", at, null, "lightColider"), Vector3.one);
+		Build.Trigger(Build.Obj("Pike", at, null, "pike"), Vector3.one);
+		Host.Wait(1);
+		Assert.Equal(1, ProfileProvider.CurrentProfile().TotalKilledVampires);
+		Assert.Equal(1, Player.Events.Count(e => e.StartsWith("sound Scream")));
+	}
+
 	[Theory]
 	[InlineData("levels-02-01", 3, 1, AchievementNames.AvoidedWeapon)]
 	[InlineData("levels-03-01", 3, 2, AchievementNames.AvoidedMirror)]
