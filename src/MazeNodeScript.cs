@@ -119,6 +119,9 @@ public class MazeNodeScript : MonoBehaviour
                     if (tr.CompareTag("props"))
                         DestroyImmediate(tr.gameObject);
                 }
+                _selectedProp = VisualProp;
+                _selectedPosition = VisualPropPosition;
+                _selectedRotation = VisualPropRotation;
                 if (VisualProp == VisualProps.None)
                     return;
                 //create new props
@@ -126,9 +129,6 @@ public class MazeNodeScript : MonoBehaviour
                 _instantiatedProp.transform.parent = transform;
                 _instantiatedProp.transform.localPosition = VisualPropPosition;
                 _instantiatedProp.transform.localRotation = Quaternion.Euler(VisualPropRotation);
-                _selectedProp = VisualProp;
-                _selectedPosition = VisualPropPosition;
-                _selectedRotation = VisualPropRotation;
             }
         }
     }

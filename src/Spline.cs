@@ -70,15 +70,14 @@ using UnityEngine;
 			float[,] G = new float[,] {{p1.x, p1.y, p1.z},{p2.x, p2.y, p2.z},{p3.x, p3.y, p3.z},{p4.x, p4.y, p4.z}};
 			float[,] GM = MultiplyMatrix(M, G);
 			
-			// pointsPerSegment must be non-zero: 0 makes slice infinite and yields only the t = 0
-			// point, and a negative value never ends the loop.
+			// pointsPerSegment must be positive.
 			float slice = 1f / pointsPerSegment;
 			
-			// Float accumulation can leave t just above 1, so the segment's end point may be
-			// skipped; each segment starts at its own t = 0, so joints are still sampled, and some
-			// appear twice.
-			for (float t = 0f; t <= 1f; t += slice)
+			// t is counted in whole steps, so the segment's end point t = 1 is always sampled; each
+			// segment starts at its own t = 0, so every joint appears twice.
+			for (int i = 0; i <= pointsPerSegment; i++)
 			{
+				float t = i * slice;
 				float t2 = t * t;
 				float t3 = t2 * t;
 				float[,] T = new float[,] {{0.5f, (t / 2f), (t2 / 2f), (t3 / 2f)}};

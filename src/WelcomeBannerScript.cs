@@ -4,7 +4,8 @@ using UnityEngine;
 public class WelcomeBannerScript : MonoBehaviour
 {
     /// <summary>
-    /// Null when the scene has no tutorial text; Next then always returns false.
+    /// Null when the scene has no tutorial text; Next then always returns false, as it does once
+    /// the last cluster is done.
     /// </summary>
     private TutorialTextItem[][] tutorialTextItems;
 
@@ -31,7 +32,7 @@ public class WelcomeBannerScript : MonoBehaviour
     // Show next page, return true if it was still the same cluster
     public bool Next()
     {
-        if (this.tutorialTextItems == null)
+        if (this.tutorialTextItems == null || currentClusterIndex >= this.tutorialTextItems.Length)
         {
             return false;
         }
@@ -39,7 +40,7 @@ public class WelcomeBannerScript : MonoBehaviour
         currentPageWithinCluster++;
 
         // Past the cluster's end, Next moves to the next cluster and returns false; the following
-        // call shows that cluster's first page. There is no bound check after the last cluster.
+        // call shows that cluster's first page.
         if (currentPageWithinCluster >= this.tutorialTextItems[currentClusterIndex].Length)
         {
             currentClusterIndex++;

@@ -176,6 +176,7 @@ public class CinematicsTests
 			}
 			Assert.False(banner.Next());
 		}
+		Assert.False(banner.Next());
 	}
 
 	[Fact]
@@ -213,6 +214,7 @@ public class CinematicsTests
 	{
 		Edit("levels-01-01");
 		MazeNodeScript tile = GameObject.Find("Home").GetComponent<MazeNodeScript>();
+		MazeNodeScript.VisualProps was = tile.VisualProp;
 		GameObject before = Assert.Single(Props(tile.transform));
 
 		if (change == Change.Prop) tile.VisualProp = MazeNodeScript.VisualProps.Torch1;
@@ -229,7 +231,10 @@ public class CinematicsTests
 		if (change == Change.Removed)
 		{
 			Assert.Empty(after);
-			return;
+			// The same prop chosen again, at the same place, comes back.
+			tile.VisualProp = was;
+			Player.EditModeUpdate();
+			after = Props(tile.transform);
 		}
 		Transform prop = Assert.Single(after).transform;
 		Assert.Equal(tile.VisualPropsObjects[(int)tile.VisualProp].name + "(Clone)", prop.name);
@@ -252,6 +257,12 @@ public class CinematicsTests
 		}
 		// Each path: three segments of 51 samples, a line between each two.
 		Assert.Equal(2 * (3 * 51 - 1), Player.Lines.Count);
+		// Ten points a segment, where the summed steps pass 1: the curve still ends at its last point.
+		cam.PointsPerSegment = 10;
+		Player.Lines.Clear();
+		Player.EditModeUpdate();
+		Assert.Equal(2 * (3 * 11 - 1), Player.Lines.Count);
+		Assert.EndsWith(" - " + cam.LookAtPoints.Last().position, Player.Lines.Last());
 
 		Fresh.Start("Credits");
 		Host.Wait(1);
