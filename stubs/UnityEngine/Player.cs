@@ -402,7 +402,7 @@ namespace UnityEngine
 				foreach (object item in list) copy.Add(MapValue(item, map));
 				return copy;
 			}
-			if (value.GetType().IsSerializable || value.GetType().IsDefined(typeof(SerializableAttribute), false))
+			if (value.GetType().IsDefined(typeof(SerializableAttribute), false))
 			{
 				object copy = Activator.CreateInstance(value.GetType(), true);
 				foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
