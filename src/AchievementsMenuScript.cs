@@ -51,13 +51,13 @@ public class AchievementsMenuScript : MonoBehaviour
         SetLanguage();
 
         // Grid layout: columns are 0.7 apart starting at x=-2.4 and rows move down 0.7 from y=2.2.
-        // dY is the column step and dX the row step. For example, the ninth badge lands at (-2.4,
+        // dX is the column step and dY the row step. For example, the ninth badge lands at (-2.4,
         // 1.5).
         float startX = -2.4f;
         float startY = 2.2f;
         float startZ = 5.0f;
-        float dY = 0.7f;
-        float dX = -0.7f;
+        float dX = 0.7f;
+        float dY = -0.7f;
         int rowSize = 8;
         int elementsInRow = 0;
         Achievements achievements = ProfileProvider.CurrentProfile().Achievements;
@@ -89,12 +89,12 @@ public class AchievementsMenuScript : MonoBehaviour
             obj.renderer.material.mainTexture = achievementTexture;
 
             elementsInRow++;
-            x = x + dY;
+            x = x + dX;
             if (elementsInRow == rowSize)
             {
                 elementsInRow = 0;
                 x = startX;
-                y = y + dX;
+                y = y + dY;
             }
         }
 	}

@@ -31,9 +31,9 @@ public class AutoPikeScript : MonoBehaviour
 		}
 		// Starts by facing waypoint 0, levelled to the hazard's own height so it never tilts.
 		nextGoal = 0;
-		Vector3 selfPos = Waypoints[nextGoal].transform.position;
-		Vector3 selfPosSameHeight = new Vector3(selfPos.x, this.transform.position.y, selfPos.z);
-		this.transform.LookAt(selfPosSameHeight);
+		Vector3 goalPos = Waypoints[nextGoal].transform.position;
+		Vector3 goalPosSameHeight = new Vector3(goalPos.x, this.transform.position.y, goalPos.z);
+		this.transform.LookAt(goalPosSameHeight);
 	}
 	
 	void FixedUpdate ()
@@ -86,9 +86,9 @@ public class AutoPikeScript : MonoBehaviour
             timeRotationStart = gameScript.GetCurrentLevelTime();
 			fromRotation = new Quaternion(this.transform.rotation.x, this.transform.rotation.y, this.transform.rotation.z, this.transform.rotation.w);
 			
-			Vector3 selfPos = Waypoints[nextGoal].transform.position;
-			Vector3 selfPosSameHeight = new Vector3(selfPos.x, this.transform.position.y, selfPos.z);
-			targetRotation = Quaternion.LookRotation((selfPosSameHeight - this.transform.position));
+			Vector3 goalPos = Waypoints[nextGoal].transform.position;
+			Vector3 goalPosSameHeight = new Vector3(goalPos.x, this.transform.position.y, goalPos.z);
+			targetRotation = Quaternion.LookRotation((goalPosSameHeight - this.transform.position));
 			rotating = true;
 		}
 	}

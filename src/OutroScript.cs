@@ -5,10 +5,10 @@ public class OutroScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		int screenHeight = Screen.height;
-		int width = screenHeight;
+		int height = screenHeight;
 		// Sizes a 16:9 rectangle to screen height, centred on the GUI texture's position.
-		float height = (screenHeight * 16f) / 9f;
-		guiTexture.pixelInset = new Rect(-height / 2f, -width / 2f, height, width);
+		float width = (screenHeight * 16f) / 9f;
+		guiTexture.pixelInset = new Rect(-width / 2f, -height / 2f, width, height);
 	}
 	
 	// Update is called once per frame

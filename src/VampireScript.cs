@@ -374,7 +374,7 @@ public class VampireScript : MonoBehaviour
                 break;
 
             case VampireType.TurnRight:
-                float leftMost = float.MinValue;
+                float rightMost = float.MinValue;
                 // This rotates the entry waypoint's transform itself to face the centre, so that
                 // local x measures left and right relative to the direction of travel.
                 closestWaypoint.LookAt(centralWP);
@@ -387,16 +387,16 @@ public class VampireScript : MonoBehaviour
 
                     Vector3 localwp = closestWaypoint.InverseTransformPoint(waypoints[i].position);
                     // Largest local x means the rightmost exit.
-                    if (localwp.x > leftMost)
+                    if (localwp.x > rightMost)
                     {
-                        leftMost = localwp.x;
+                        rightMost = localwp.x;
                         goalIndex = i;
                     }
                 }
                 break;
 
             case VampireType.TurnLeft:
-                float rightMost = float.MaxValue;
+                float leftMost = float.MaxValue;
                 closestWaypoint.LookAt(centralWP);
                 for (int i = 0; i < waypoints.Length; ++i)
                 {
@@ -407,9 +407,9 @@ public class VampireScript : MonoBehaviour
 
                     Vector3 localwp = closestWaypoint.InverseTransformPoint(waypoints[i].position);
                     // Smallest local x means the leftmost exit.
-                    if (localwp.x < rightMost)
+                    if (localwp.x < leftMost)
                     {
-                        rightMost = localwp.x;
+                        leftMost = localwp.x;
                         goalIndex = i;
                     }
                 }
