@@ -561,7 +561,7 @@ public class GameInteractionScript : MonoBehaviour, IGameLogic {
 		MazeNodeScript nodeScript = mazeNodeTransform.GetComponent<MazeNodeScript>();
 		// No rotation counter text is passed for auto-rotating or non-rotatable nodes. Those nodes
 		// can still be rotated through this public overload, but they show no count.
-		string okText = (nodeScript.AutoRotate != 0 || !nodeScript.NodeIsRotateable) ? null : rotations.ToString();
+		string counterText = (nodeScript.AutoRotate != 0 || !nodeScript.NodeIsRotateable) ? null : rotations.ToString();
 		AudioClip[] newTilesClips = nodeScript.PlayRotationSound ? internalData.TilesAudioClips : null;
 		
 		
@@ -572,7 +572,7 @@ public class GameInteractionScript : MonoBehaviour, IGameLogic {
 			internalData.MazeNodeRotationParticleEffect,
 			internalData.NodeRotationAnimationObject,
 			internalData.RotationCounter,
-			okText,
+			counterText,
 			vampires);
 	}
 	// MazeNodeInteraction
@@ -834,7 +834,7 @@ public class GameInteractionScript : MonoBehaviour, IGameLogic {
 	}
 	
 	private bool displayingAchievement = false;
-	private bool playerRooster = false ;
+	private bool roosterPlayed = false ;
 	private bool medalIconVisible = false;
 	
 	// MAIN LEVEL CALC
@@ -1205,8 +1205,8 @@ public class GameInteractionScript : MonoBehaviour, IGameLogic {
 		float currentLeft = MaxlevelTime - GetCurrentLevelTime() ;
 		int vampCount = vampires.Count;
 		// Plays the warning once, when less than 5 s of level time remain.
-		if (!playerRooster && currentLeft < 5f) {
-			playerRooster = true ;
+		if (!roosterPlayed && currentLeft < 5f) {
+			roosterPlayed = true ;
 			audio.PlayOneShot(internalData.RoosterSound) ;
 		}
 		// The branches are checked in priority order. A queen's death fails the level. All

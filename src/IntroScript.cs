@@ -8,11 +8,11 @@ using UnityEngine;
 public class IntroScript : MonoBehaviour
 {
     private TextMesh continueText;
-    private ParticleSystem vampireParticleSystem;
+    private ParticleSystem batsParticleSystem;
     private bool soundPlaying = false;
-    float aMin = 0.3f;
-    float a = 0.3f;
-    float aDelta = 0.01f;
+    float alphaMin = 0.3f;
+    float alpha = 0.3f;
+    float alphaDelta = 0.01f;
 
     void Awake()
     {
@@ -23,27 +23,27 @@ public class IntroScript : MonoBehaviour
     {
         continueText = GameObject.Find("ContinueText").GetComponent<TextMesh>();
         continueText.text = Localization.ExpandString("CLICK-TO-CONTINUE_MOBILE", "Touch to continue");
-        vampireParticleSystem = GameObject.Find("Bats_anim_particle").GetComponent<ParticleSystem>();
+        batsParticleSystem = GameObject.Find("Bats_anim_particle").GetComponent<ParticleSystem>();
         soundPlaying = false;
     }
 
     void FixedUpdate()
     {
         var currentColor = continueText.renderer.material.color;
-        var newColor = new Color(currentColor.r, currentColor.g, currentColor.b, a);
+        var newColor = new Color(currentColor.r, currentColor.g, currentColor.b, alpha);
         continueText.renderer.material.color = newColor;
         // Alpha bounces between 0.3 and 1 at 0.01 per physics step; with the default 0.02 s step a
         // full sweep takes about 1.4 seconds.
-        a += aDelta;
-        if (a < aMin)
+        alpha += alphaDelta;
+        if (alpha < alphaMin)
         {
-            a = aMin;
-            aDelta = 0.01f;
+            alpha = alphaMin;
+            alphaDelta = 0.01f;
         }
-        else if (a > 1)
+        else if (alpha > 1)
         {
-            a = 1;
-            aDelta = -0.01f;
+            alpha = 1;
+            alphaDelta = -0.01f;
         }
     }
 	
@@ -51,12 +51,12 @@ public class IntroScript : MonoBehaviour
     void Update()
     {
         // Sound plays once each time bats appear; the flag resets only when no particles remain.
-        if (vampireParticleSystem.particleCount > 0)
+        if (batsParticleSystem.particleCount > 0)
         {
             if (!soundPlaying)
             {
                 
-                vampireParticleSystem.audio.PlayOneShot(vampireParticleSystem.audio.clip);
+                batsParticleSystem.audio.PlayOneShot(batsParticleSystem.audio.clip);
                 soundPlaying = true;
             }
         }

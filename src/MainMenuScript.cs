@@ -16,15 +16,15 @@ public class MainMenuScript : MonoBehaviour
     private void SetLanguage()
     {
         var curLanguageStr = Localization.SelectedLanguage.ToString();
-        var bj = "Textures/menu/main_menu_buttons_" + curLanguageStr;
-        Texture tex = Resources.Load(bj) as Texture;
+        var buttonsTexturePath = "Textures/menu/main_menu_buttons_" + curLanguageStr;
+        Texture tex = Resources.Load(buttonsTexturePath) as Texture;
         foreach (var obj in LocalizableObjects)
         {
             obj.renderer.material.mainTexture = tex;
         }
 
-        string tt = "Textures/menu/Confirmation_texture_" + curLanguageStr;
-        Texture dialogTex = Resources.Load(tt) as Texture;
+        string dialogTexturePath = "Textures/menu/Confirmation_texture_" + curLanguageStr;
+        Texture dialogTex = Resources.Load(dialogTexturePath) as Texture;
         ConfirmationDialog.renderer.material.mainTexture = dialogTex;
     }
 

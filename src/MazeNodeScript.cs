@@ -146,31 +146,31 @@ public class MazeNodeScript : MonoBehaviour
             if (!itemPresence)
             {
                 itemPresence = true;
-                var p = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
-                p.transform.parent = transform;
+                var item = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
+                item.transform.parent = transform;
 
-                var p1 = Instantiate(particleEffect, transform.position, Quaternion.identity) as GameObject;
-                p1.transform.parent = transform;
-                Destroy(p1, 2);
+                var particles = Instantiate(particleEffect, transform.position, Quaternion.identity) as GameObject;
+                particles.transform.parent = transform;
+                Destroy(particles, 2);
             }
         }
         else
         {
             itemPresence = false;
-            //find child spider net
-            GameObject netpref = null;
+            //find the child item with the tag
+            GameObject taggedChild = null;
             foreach (Transform child in transform)
             {
                 if (child.CompareTag(tag))
                 {
-                    netpref = child.gameObject;
+                    taggedChild = child.gameObject;
                     break;
                 }
             }
 
-            if (netpref != null)
+            if (taggedChild != null)
             {
-                Destroy(netpref);
+                Destroy(taggedChild);
             }
         }
     }

@@ -15,24 +15,24 @@ public class PlatformDependent : MonoBehaviour {
 		// Always false here, so desktop objects are hidden and mobile objects shown.
 		isStandalone = false;
 		
-		foreach (var poorob in DesktopObjects)
+		foreach (var desktopObject in DesktopObjects)
 		{
-			if (poorob != null)
-				poorob.SetActiveRecursively(isStandalone);
+			if (desktopObject != null)
+				desktopObject.SetActiveRecursively(isStandalone);
 		}
 		
-		foreach (var lucky in MobileObjects)
+		foreach (var mobileObject in MobileObjects)
 		{
-			if (lucky != null)
-				lucky.SetActiveRecursively(!isStandalone);
+			if (mobileObject != null)
+				mobileObject.SetActiveRecursively(!isStandalone);
 		}
 		
 		// DisableOnIOS is never used; only DisableOnAndroid objects are turned off, on every
 		// platform.
-		foreach (var lucky in DisableOnAndroid)
+		foreach (var androidObject in DisableOnAndroid)
 		{
-			if (lucky != null)
-				lucky.SetActiveRecursively(false);
+			if (androidObject != null)
+				androidObject.SetActiveRecursively(false);
 		}
 
 	}

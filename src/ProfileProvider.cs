@@ -87,9 +87,9 @@ public class ProfileProvider
 		if (PlayerPrefs.HasKey (profileName)) {
 			string profileContent = PlayerPrefs.GetString (profileName);
 			System.IO.StringReader sr = new System.IO.StringReader (profileContent);
-			XmlSerializer writer = new XmlSerializer (typeof(Profile));
+			XmlSerializer serializer = new XmlSerializer (typeof(Profile));
 			try {
-				profile = writer.Deserialize (XmlReader.Create (sr, SafeReaderSettings ())) as Profile;
+				profile = serializer.Deserialize (XmlReader.Create (sr, SafeReaderSettings ())) as Profile;
 			} catch {
 				profile = CreateEmptyProfile (profileName);
 			}
@@ -187,9 +187,9 @@ public class ProfileProvider
 			string profileLocal = PlayerPrefs.GetString (profileName);
 			
 			System.IO.StringReader srCloud = new System.IO.StringReader (profileCloud);
-			XmlSerializer writerCloud = new XmlSerializer (typeof(Profile));
+			XmlSerializer serializerCloud = new XmlSerializer (typeof(Profile));
 			try {
-				currentProfile = writerCloud.Deserialize (XmlReader.Create (srCloud, SafeReaderSettings ())) as Profile;
+				currentProfile = serializerCloud.Deserialize (XmlReader.Create (srCloud, SafeReaderSettings ())) as Profile;
 			} catch {
 				// Corrupt XML quietly replaces the profile with an empty one in memory. Disk keeps
 				// the old text until the next Save.
@@ -200,9 +200,9 @@ public class ProfileProvider
 			if (!profileCloud.Equals (profileLocal)) {
 				Profile tmpProfile;
 				System.IO.StringReader srLocal = new System.IO.StringReader (profileLocal);
-				XmlSerializer writerLocal = new XmlSerializer (typeof(Profile));
+				XmlSerializer serializerLocal = new XmlSerializer (typeof(Profile));
 				try {
-					tmpProfile = writerLocal.Deserialize (XmlReader.Create (srLocal, SafeReaderSettings ())) as Profile;
+					tmpProfile = serializerLocal.Deserialize (XmlReader.Create (srLocal, SafeReaderSettings ())) as Profile;
 				} catch {
 					tmpProfile = CreateEmptyProfile (profileName);
 				}

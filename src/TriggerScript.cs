@@ -57,75 +57,75 @@ public class TriggerScript : MonoBehaviour {
 	IEnumerator _testCoroutine()
     {
 		// The scene object is looked up before the delay, so it must exist when the plate fires.
-		Transform gameObject = GameObject.Find("nodeToRotate").transform;
+		Transform node = GameObject.Find("nodeToRotate").transform;
 
         yield return new WaitForSeconds(1);
 		
-		gameScript.RotateNode(gameObject);
+		gameScript.RotateNode(node);
 
-		this.InstantiateTriggeredParticleSystem ( gameObject.position);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}	
 	
 	IEnumerator trigger06_01()
     {
-		Transform gameObject = GameObject.Find("nodeToRotate").transform;
+		Transform node = GameObject.Find("nodeToRotate").transform;
 
         yield return new WaitForSeconds(2);
 		
-		gameScript.RotateNode(gameObject);
+		gameScript.RotateNode(node);
 		
 
 
-		this.InstantiateTriggeredParticleSystem ( gameObject.position);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}
 	
 	IEnumerator trigger06_01_lock()
     {
-		Transform gameObject = GameObject.Find("lockIt").transform;
+		Transform node = GameObject.Find("lockIt").transform;
 
         yield return new WaitForSeconds(2);
 		
-		gameScript.RotateNode(gameObject);
+		gameScript.RotateNode(node);
 		
 
-		this.InstantiateTriggeredParticleSystem ( gameObject.position);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}	
 	
 	IEnumerator trigger06_01real()
     {
-		Transform gameObject = GameObject.Find("Home").transform;
+		Transform node = GameObject.Find("Home").transform;
 
         yield return new WaitForSeconds(2);
 		
-		gameScript.RotateNode(gameObject);
+		gameScript.RotateNode(node);
 		
 
-		this.InstantiateTriggeredParticleSystem ( gameObject.position);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}
 	
 
 	IEnumerator trigger06_02()
     {
-		Transform gameObject = GameObject.Find("Home").transform;
+		Transform node = GameObject.Find("Home").transform;
 
         yield return new WaitForSeconds(1);
 		
-		gameScript.RotateNode(gameObject);
+		gameScript.RotateNode(node);
 		
 
-		this.InstantiateTriggeredParticleSystem ( gameObject.position);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}
 	
 	IEnumerator trigger06_06()
     {
-		Transform gameObject = GameObject.Find("Home").transform;
+		Transform node = GameObject.Find("Home").transform;
 
         yield return new WaitForSeconds(1);
 		
-		gameScript.RotateNode(gameObject);
+		gameScript.RotateNode(node);
 		
 
-		this.InstantiateTriggeredParticleSystem ( gameObject.position);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}	
 	
 	IEnumerator trigger07_04()
@@ -142,80 +142,80 @@ public class TriggerScript : MonoBehaviour {
 	
 	IEnumerator trigger07_07_rotateHome()
     {
-		Transform gameObject = GameObject.Find("Home").transform;
+		Transform node = GameObject.Find("Home").transform;
 
         yield return new WaitForSeconds(1);
 		
-		gameScript.RotateNode(gameObject);
+		gameScript.RotateNode(node);
 		
 
-		this.InstantiateTriggeredParticleSystem ( gameObject.position);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}	
 
 	IEnumerator trigger07_07_turnOffLights()
     {
-		Transform gameObject1 = GameObject.Find("Line_FF_Light1").transform;
-		Transform gameObject2 = GameObject.Find("Line_FF_Light2").transform;
+		Transform light1 = GameObject.Find("Line_FF_Light1").transform;
+		Transform light2 = GameObject.Find("Line_FF_Light2").transform;
 
         yield return new WaitForSeconds(1);
 		
-		gameObject1.FindChild("light").gameObject.SetActiveRecursively(false);
-		this.InstantiateTriggeredParticleSystem ( gameObject1.position);
+		light1.FindChild("light").gameObject.SetActiveRecursively(false);
+		this.InstantiateTriggeredParticleSystem ( light1.position);
 		
-		gameObject2.FindChild("light").gameObject.SetActiveRecursively(false);
-		this.InstantiateTriggeredParticleSystem ( gameObject2.position);	}
+		light2.FindChild("light").gameObject.SetActiveRecursively(false);
+		this.InstantiateTriggeredParticleSystem ( light2.position);	}
 	
 	IEnumerator trigger07_07_rotateTrigger1()
     {
-		Transform gameObject1 = GameObject.Find("Line_FF_trigger1").transform;
+		Transform node = GameObject.Find("Line_FF_trigger1").transform;
 		
         yield return new WaitForSeconds(1);
 		
-		gameScript.RotateNode(gameObject1);
-		this.InstantiateTriggeredParticleSystem ( gameObject1.position);
+		gameScript.RotateNode(node);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 
 	}	
 
 	IEnumerator trigger07_07_rotateTrigger2()
     {
-		Transform gameObject2 = GameObject.Find("Line_FF_trigger2").transform;
+		Transform node = GameObject.Find("Line_FF_trigger2").transform;
 
         yield return new WaitForSeconds(1);
 
-		gameScript.RotateNode(gameObject2);
-		this.InstantiateTriggeredParticleSystem ( gameObject2.position);
+		gameScript.RotateNode(node);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}	
 
 
 	IEnumerator trigger08_04_DestroyMirror()
     {
-		GameObject gameObject2 = GameObject.Find("Mirror_Trap_ToKill");
+		GameObject mirror = GameObject.Find("Mirror_Trap_ToKill");
 		
         yield return new WaitForSeconds(1);
 		
-		gameObject2.SetActiveRecursively(false);
-		this.InstantiateTriggeredParticleSystem ( gameObject2.transform.position);
+		mirror.SetActiveRecursively(false);
+		this.InstantiateTriggeredParticleSystem ( mirror.transform.position);
 	}
 
     IEnumerator RotateHome()
     {
-		Transform gameObject = GameObject.Find("Home").transform;
+		Transform node = GameObject.Find("Home").transform;
 		
         yield return new WaitForSeconds(1);
 		
-		gameScript.RotateNode(gameObject);
-		this.InstantiateTriggeredParticleSystem ( gameObject.position);
+		gameScript.RotateNode(node);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}	
 
 	
     IEnumerator RotateNode()
     {
-		Transform gameObject = GameObject.Find("NodeToRotate").transform;
+		Transform node = GameObject.Find("NodeToRotate").transform;
 		
         yield return new WaitForSeconds(1);
 		
-		gameScript.RotateNode(gameObject);
-		this.InstantiateTriggeredParticleSystem ( gameObject.position);
+		gameScript.RotateNode(node);
+		this.InstantiateTriggeredParticleSystem ( node.position);
 	}
 
 
@@ -236,9 +236,9 @@ public class TriggerScript : MonoBehaviour {
 				{
 				found = true;
 				o.name = "RotatedNode";
-				Transform gameObject = o.transform;
-				gameScript.RotateNode(gameObject);
-				this.InstantiateTriggeredParticleSystem ( gameObject.position);				
+				Transform node = o.transform;
+				gameScript.RotateNode(node);
+				this.InstantiateTriggeredParticleSystem ( node.position);				
 				}
 			else
 				{

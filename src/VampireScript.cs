@@ -76,15 +76,15 @@ public class VampireScript : MonoBehaviour
         // Movement goes in two legs, first to the tile centre and then to the exit, on the XZ
         // plane only, at a fixed step each physics tick.
         Transform curgoal = beenInCenter ? goalWP : centralWP;
-        Vector2 f = new Vector2(curgoal.position.x - transform.position.x, curgoal.position.z - transform.position.z);
-        Vector2 f2 = f.normalized * VampireSpeed;
-        Vector3 negDistance = new Vector3(transform.position.x + f2.x, transform.position.y, transform.position.z + f2.y);
+        Vector2 toGoal = new Vector2(curgoal.position.x - transform.position.x, curgoal.position.z - transform.position.z);
+        Vector2 step = toGoal.normalized * VampireSpeed;
+        Vector3 nextPosition = new Vector3(transform.position.x + step.x, transform.position.y, transform.position.z + step.y);
 
         // Looking at the next position before moving it there keeps the vampire facing its
         // direction of travel.
-        transform.LookAt(negDistance);
+        transform.LookAt(nextPosition);
 
-        transform.position = negDistance;
+        transform.position = nextPosition;
     }
 
     private void SetAnimationSpeed(float animSpeed)
@@ -179,8 +179,8 @@ public class VampireScript : MonoBehaviour
             HandleAchievement(AchievementNames.KilledByMine);
 
             // The explosion effect is spawned before the vampire dies and removed after 2 seconds.
-            GameObject prefabPE = (GameObject)GameObject.Instantiate(MineExplosionParticle, collider.transform.position, Quaternion.identity);
-            GameObject.Destroy(prefabPE, 2);
+            GameObject explosion = (GameObject)GameObject.Instantiate(MineExplosionParticle, collider.transform.position, Quaternion.identity);
+            GameObject.Destroy(explosion, 2);
 
             DieInPain();
 
@@ -338,10 +338,10 @@ public class VampireScript : MonoBehaviour
 
         for (int i = 0; i < waypoints.Length; i++)
         {
-            float closestMagnitude = (waypoints[i].position - transform.position).sqrMagnitude;
-            if (closestMagnitude < closestDistance)
+            float sqrDistance = (waypoints[i].position - transform.position).sqrMagnitude;
+            if (sqrDistance < closestDistance)
             {
-                closestDistance = closestMagnitude;
+                closestDistance = sqrDistance;
                 closestIndex = i;
             }
         }
@@ -432,15 +432,15 @@ public class VampireScript : MonoBehaviour
     void OnCollisionEnter(Collision collision)
     {
         // Assumes each collider sits two levels below its maze node.
-        Transform tmpTransform = collision.transform.parent.parent;
+        Transform touchedMazeNode = collision.transform.parent.parent;
 
-        if (tmpTransform != currentMazeNode)
+        if (touchedMazeNode != currentMazeNode)
         {
             // The vampire switches tiles only after passing the current centre, or on first
             // contact, so brushing a neighbouring tile while entering is ignored.
             if (beenInCenter || currentMazeNode == null)
             {
-                currentMazeNode = tmpTransform;
+                currentMazeNode = touchedMazeNode;
                 ResetNodeNavigation();
             }
         }
