@@ -140,7 +140,7 @@ public class AchievementsMenuScript : MonoBehaviour
         // target.
         for (int i = 0; i <= steps; ++i)
         {
-            float t = (float)i / (float)steps; 
+            float t = (float)i / steps; 
             foreach(KeyValuePair<GameObject, Vector3> kvp in desiredPositions)
             {
                 kvp.Key.transform.position = Vector3.Lerp(prevPositions[kvp.Key], kvp.Value, t);
@@ -181,7 +181,7 @@ public class AchievementsMenuScript : MonoBehaviour
         int steps = 5;
         for (int i = 0; i <= steps; ++i)
         {
-            float t = (float)i / (float)steps;
+            float t = (float)i / steps;
             foreach (KeyValuePair<GameObject, Vector3> kvp in initialPositions)
             {
                 kvp.Key.transform.position = Vector3.Lerp(kvp.Value, prevPositions[kvp.Key], t);

@@ -84,7 +84,7 @@ public class AutoPikeScript : MonoBehaviour
             nextGoal = (nextGoal + 1) % Waypoints.Length;
             
             timeRotationStart = gameScript.GetCurrentLevelTime();
-			fromRotation = new Quaternion(this.transform.rotation.x, this.transform.rotation.y, this.transform.rotation.z, this.transform.rotation.w);
+			fromRotation = this.transform.rotation;
 			
 			Vector3 goalPos = Waypoints[nextGoal].transform.position;
 			Vector3 goalPosSameHeight = new Vector3(goalPos.x, this.transform.position.y, goalPos.z);

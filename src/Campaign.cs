@@ -44,8 +44,7 @@ public class Campaign  {
 		{
 			foreach (var level in levelset.Levels)
 			{
-				// Uses reference equality; the cast adds nothing to the comparison.
-				if ((Level)level == desiredLevel)
+				if (level == desiredLevel)
 					return i;
 				i ++;
 			}
@@ -146,7 +145,7 @@ public class Campaign  {
 		int index = -1;
 		for (int i = 0; i < LevelSets.Count; i++)
 		{
-			if ((LevelSet)currentLevelSet == LevelSets[i])
+			if (currentLevelSet == LevelSets[i])
 			{
 				index = i;				
 				break;
@@ -155,7 +154,7 @@ public class Campaign  {
 		// Both "not found" and "first set" give null.
 		if (index <= 0) 
 			return null;
-		return LevelSets[(index - 1)];
+		return LevelSets[index - 1];
 	}
 	
 	/// <summary>

@@ -633,7 +633,7 @@ public class CampaignMenuScript : MonoBehaviour {
         if (Physics.Raycast(ray, out hit, 10, CoffinsLayer.value)) {
             // The purchase banner shares the coffin layer and is identified by its collider name.
             if (hit.collider.name == "PurchaseBanner") {
-                Application.OpenURL(GameLogicCommon.GooglePlayFull);;
+                Application.OpenURL(GameLogicCommon.GooglePlayFull);
             } else {
                 // Input stays disabled from here until the level loads, which prevents a second
                 // pick.

@@ -577,7 +577,7 @@ public class GameInteractionScript : MonoBehaviour, IGameLogic {
 	}
 	// MazeNodeInteraction
 	void RotateNode(RaycastHit hit) {
-		Transform mazeNodeTransform = hit.transform.parent.transform;
+		Transform mazeNodeTransform = hit.transform.parent;
 		MazeNodeScript mscript = mazeNodeTransform.GetComponent<MazeNodeScript>();
 		// Non-rotatable nodes are rejected before the counter is incremented, so a click on them
 		// costs no turn.
@@ -725,7 +725,7 @@ public class GameInteractionScript : MonoBehaviour, IGameLogic {
 				// The saved state is only ever raised, never lowered. A Finished run does not
 				// overwrite an earlier Gold. This relies on the LevelState values being ordered
 				// from worse to better.
-				if ((int)cLevel.LevelState < (int)finishedState) {
+				if (cLevel.LevelState < finishedState) {
 					ProfileProvider.CurrentLevelStateChanged = true;
 					cLevel.LevelState = finishedState;
 				}

@@ -1,11 +1,10 @@
 using UnityEngine;
 using System.Collections;
-using System;
 
 public class GuiTextureAnimationScript : MonoBehaviour {
     public Texture2D[] textures;
-    private Int32 _currentIndex;
-    public Single wait = 0.05f;
+    private int _currentIndex;
+    public float wait = 0.05f;
 
     private void Start() {
         StartCoroutine(Animate());

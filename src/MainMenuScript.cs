@@ -121,7 +121,7 @@ public class MainMenuScript : MonoBehaviour
         // Six positions (0..5 inclusive) so the dialog ends exactly at toPos.
         for (int i = 0; i <= steps; i++)
         {
-            ConfirmationDialog.transform.position = Vector3.Lerp(fromPos, toPos, ((float)i / (float)steps));
+            ConfirmationDialog.transform.position = Vector3.Lerp(fromPos, toPos, (float)i / steps);
             yield return new WaitForSeconds(0.05f);
         }
     }
@@ -133,7 +133,7 @@ public class MainMenuScript : MonoBehaviour
         {
             Vector3 point = Input.mousePosition;
             Ray r = Camera.main.ScreenPointToRay(point);
-            RaycastHit hit; hit = new RaycastHit();
+            RaycastHit hit;
             if (Physics.Raycast(r, out hit, 500, GUIButtonsLayer.value))
             {
                 var name = hit.collider.gameObject.name;

@@ -177,7 +177,6 @@ public class MusicJukeboxScript : MonoBehaviour {
 			else 
 			if (!IsIntroScreen && IntroMusicPlaying)
 			{
-				float currentVolume = audio.volume;
 				// Drops 0.2 every 0.1 s, so a full-volume intro fades in about half a second.
 				while (audio.volume > 0f)
 				{

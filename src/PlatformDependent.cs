@@ -11,9 +11,8 @@ public class PlatformDependent : MonoBehaviour {
 	// Use this for initialization
 	void Awake () 
 	{
-		bool isStandalone = true;
 		// Always false here, so desktop objects are hidden and mobile objects shown.
-		isStandalone = false;
+		bool isStandalone = false;
 		
 		foreach (var desktopObject in DesktopObjects)
 		{

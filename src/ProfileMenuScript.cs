@@ -183,7 +183,7 @@ public class ProfileMenuScript : MonoBehaviour
 
 		int frames = 10;
 		for (int f = 1; f <= frames; f++) {
-			float t = ((float)f) / ((float)frames);
+			float t = (float)f / frames;
 			vampireIcon.transform.position = Vector3.Lerp (initialPosition, desiredPosition, t);
 			yield return new WaitForSeconds (0.05f);
 		}

@@ -13,7 +13,6 @@ public class ProxySceneScript : MonoBehaviour
 
 	void OnGUI ()
 	{
-		float gs = GUIScale.Scale ();
 		GUI.matrix = GUIScale.Matrix ();
 		float realWidth = GUIScale.RealScreenWidth ();
 		float realHeight = GUIScale.RealScreenHeight ();

@@ -20,7 +20,7 @@ using System.Collections.Generic;
 			this.gameScript = GameLogicCommon.GetGameScript();
 			// The beam starts at a bone inside the queen model, so the parent must contain this
 			// exact hierarchy or eyePosition is null.
-			this.eyePosition = transform.parent.transform.Find("Vampire_queen_walk/Bone04/Bone05/Bone06/Bone07/BeamCaster");
+			this.eyePosition = transform.parent.Find("Vampire_queen_walk/Bone04/Bone05/Bone06/Bone07/BeamCaster");
 		}				
 		
     	void OnTriggerEnter(Collider collider) 
@@ -44,9 +44,8 @@ using System.Collections.Generic;
 			// distance, e.g. a trap 4 units away gives a beam 4 long centred 2 units out.
 			float distance = Vector3.Distance(trap.transform.position, this.eyePosition.position);
 			
-			Vector3 _pos = new Vector3();
-			_pos = (this.eyePosition.position + trap.transform.position)*0.5f;			
-			GameObject laser = Instantiate(this.BeamObject, _pos, Quaternion.LookRotation(trap.transform.position - eyePosition.position)) as GameObject;
+			Vector3 beamCentre = (this.eyePosition.position + trap.transform.position)*0.5f;			
+			GameObject laser = Instantiate(this.BeamObject, beamCentre, Quaternion.LookRotation(trap.transform.position - eyePosition.position)) as GameObject;
 			laser.transform.localScale = new Vector3(0.1f,0.1f,distance);
 		
 			this.audio.Play ();
@@ -69,8 +68,7 @@ using System.Collections.Generic;
 			if (!this.gameScript.IsTutorial())
 				{
 				// achievement			
-				Profile profile;
-				profile = ProfileProvider.CurrentProfile();
+				Profile profile = ProfileProvider.CurrentProfile();
 				profile.TotalDestroyedWeapons++;				
 			
 				if (profile.TotalDestroyedWeapons >= 10 && !profile.Achievements.IsAchieved(AchievementNames.QueenDestroysWeapons10)) 

@@ -23,7 +23,7 @@ public class TutorialBlinker : MonoBehaviour {
 		StartCoroutine(this.AlphaAnimation());
 		// With 20 steps the alpha rises 0, 0.05 ... 0.95, then falls 1.0 ... 0.05; 0 steps would
 		// loop forever without yielding.
-		_divisor = this.AlphaSteps == 0 ? 1.0f : 1.0f / (float)this.AlphaSteps;
+		_divisor = this.AlphaSteps == 0 ? 1.0f : 1.0f / this.AlphaSteps;
 		guiText.material.color = this._color;
 	}
 	

@@ -351,7 +351,7 @@ public class VampireScript : MonoBehaviour
             return;
         }
 
-        Transform closestWaypoint = waypoints[closestIndex].transform;
+        Transform closestWaypoint = waypoints[closestIndex];
 
         goalWP = null;
         int goalIndex = -1;
