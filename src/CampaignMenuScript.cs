@@ -96,8 +96,8 @@ public class CampaignMenuScript : MonoBehaviour {
         foreach (LevelSet set in campaign.LevelSets) {
             // Create new level set
             float stripeZ = 2.5f - 2 * stripeCounter; // 2.5f, 0.5f, -1.5f                                     
-            GameObject unitInstance = stripeCounter % 2 == 0 ? EvenStripe : OddStripe;
-            GameObject stripe = Instantiate(unitInstance, new Vector3(25, 0, stripeZ), Quaternion.Euler(new Vector3(270, 0, 0))) as GameObject;
+            GameObject stripePrefab = stripeCounter % 2 == 0 ? EvenStripe : OddStripe;
+            GameObject stripe = Instantiate(stripePrefab, new Vector3(25, 0, stripeZ), Quaternion.Euler(new Vector3(270, 0, 0))) as GameObject;
             stripes.Add(stripe);
             stripe2LeveSet[stripe] = set;
             

@@ -80,7 +80,7 @@ public class MusicJukeboxScript : MonoBehaviour {
 			}
 			// When one or more tracks are starters, one is picked at random to play first; the
 			// rest follow in random order.
-			if(startingTracks.Count - 1 >= 0)
+			if(startingTracks.Count > 0)
 			{
 				int starter = UnityEngine.Random.Range(0, startingTracks.Count);
 				notPlayed.Add(list[startingTracks[starter]]);
@@ -125,7 +125,7 @@ public class MusicJukeboxScript : MonoBehaviour {
 				startingTracks.Add(i);
 			i++;
 		}
-		if(startingTracks.Count - 1 >= 0)
+		if(startingTracks.Count > 0)
 		{
 			int starter = UnityEngine.Random.Range(0, startingTracks.Count);
 			notPlayed.Add(list[startingTracks[starter]]);
